@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+using Dapper;
+
+using Brarovo.Front.Api.KdsBalancerPlugin.Database.Contracts;
+using Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities;
+using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
+using Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories.Contracts;
+using QueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+                     Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderHistory
+                     >;
+using OrderItemQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+                              Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderItemHistory
+                              >;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories
+{
+    internal sealed class HistoryRepository : BaseRepository, IHistoryRepository
+    {
+        public HistoryRepository(IDbContext dbContext, IPluginLogger logger) : base(dbContext, logger)
+        {
+
+        }
+
+        #region Публичные методы
+
+        public OrderHistory[] GetOrderHistory(Guid orderId)
+        {
+            string getOrdersHistorySql =
+                @"
+SELECT *
+FROM ""OrderHistory"" oh
+WHERE oh.OrderId = @OrderId;
+";
+
+            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistorySql, new
+            {
+                OrderId = orderId.ToString()
+            }).ToArray());
+
+            return ordersHistory;
+        }
+
+        public OrderItemHistory[] GetOrderItemsHistory(Guid orderId)
+        {
+            string getOrderItemsHistorySql =
+                @"
+SELECT *
+FROM ""OrderItemHistory"" oih
+WHERE oih.OrderId = @OrderId;
+";
+
+            OrderItemHistory[] orderItemsHistory = GetData(connection => connection.Query<OrderItemHistory>(getOrderItemsHistorySql, new
+            {
+                OrderId = orderId.ToString()
+            }).ToArray());
+
+            return orderItemsHistory;
+        }
+
+        public void Add(OrderHistory orderChangeRecord)
+        {
+            string insertOrderHistorySql =
+                @"
+INSERT INTO ""OrderHistory""
+(" + QueryHelpers.ColumnNames + @")
+VALUES
+" + QueryHelpers.GetColumnValues(orderChangeRecord) + @"
+";
+
+            ActionWithTransaction((connection, transaction) =>
+            {
+                connection.Execute(insertOrderHistorySql, transaction: transaction);
+            });
+        }
+
+        public void AddMany(IEnumerable<OrderItemHistory> orderItemChangeRecords)
+        {
+            string insertOrderItemsHistorySql =
+                @"
+INSERT INTO ""OrderItemHistory"" 
+(" + OrderItemQueryHelpers.ColumnNames + @")
+VALUES
+" + string.Join(",\n", orderItemChangeRecords.Select(OrderItemQueryHelpers.GetColumnValues)) + @"
+";
+
+            ActionWithTransaction((connection, transaction) =>
+            {
+                connection.Execute(insertOrderItemsHistorySql, transaction: transaction);
+            });
+        }
+
+        #endregion
+
+        #region Методы реализации интерфейса IHistoryRepository
+
+        OrderHistory[] IHistoryRepository.GetTerminalLastOrdersData(string terminalCode, int ordersCount)
+        {
+            string getOrdersHistoryDataSql =
+                @"
+SELECT *
+FROM (
+    SELECT *,
+           ROW_NUMBER() OVER (PARTITION BY OrderId ORDER BY Date DESC) AS rn
+    FROM ""OrderHistory""
+    WHERE TerminalCode = @TerminalCode
+) oh
+WHERE oh.rn = 1
+LIMIT @OrdersCount;
+";
+
+            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistoryDataSql, new
+            {
+                TerminalCode = terminalCode,
+                OrdersCount = ordersCount
+            }).ToArray());
+
+            return ordersHistory;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using Newtonsoft.Json;
+using Brarovo.Front.Api.Data.Kitchen;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.KitchenItem
+{
+    public class KitchenOrderItemInfo
+    {
+        public Guid Id { get; set; }
+        public Guid CookingPlace { get; set; }
+        public string Name { get; set; }
+        public KitchenOrderItemProcessingStatus ProcessingStatus { get; set; }
+        [JsonProperty] public bool IsDeleted { get; private set; }
+        public bool CanBeBalanced { get; set; }
+
+        public bool IsFinished => ProcessingStatus == KitchenOrderItemProcessingStatus.Complete ||
+                                  ProcessingStatus == KitchenOrderItemProcessingStatus.Served;
+
+        public void UpdateStatus(KitchenOrderItemProcessingStatus newStatus)
+        {
+            ProcessingStatus = newStatus;
+        }
+
+        public void Delete()
+        {
+            IsDeleted = true;
+        }
+    }
+}

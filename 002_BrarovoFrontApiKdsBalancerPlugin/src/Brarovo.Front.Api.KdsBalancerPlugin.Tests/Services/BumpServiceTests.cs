@@ -1,0 +1,52 @@
+using AutoFixture;
+
+using Moq;
+
+using Brarovo.Front.Api.Data.Kitchen;
+using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Services;
+using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Services.Contracts;
+using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
+using Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Bump;
+using Brarovo.Front.Api.KdsBalancerPlugin.Services;
+using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
+
+
+using System;
+
+using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
+
+using Xunit;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services;
+
+/// <summary>
+/// Tests for <see cref="BumpService"/>.
+/// </summary>
+public sealed class BumpServiceTests
+{
+    private readonly Mock<IPluginLogger> _loggerMock = new();
+    private readonly Mock<IPluginContextService> _pluginContextServiceMock = new();
+    private readonly Mock<IEventQueueManager<(EventContext, BumpContext)>> _eventQueueManagerMock = new();
+    private readonly Mock<ITerminalRouter> _terminalRouterMock = new();
+    private readonly Mock<IConfigurationManager> _configurationManagerMock = new();
+    private readonly PluginConfiguration _settings;
+    private readonly BumpService _sut;
+
+    private void SetupPluginContext(IKitchenOrder kitchenOrder)
+    {
+        _pluginContextServiceMock.Setup(s => s.TryGetKitchenOrderById(It.IsAny<Guid>()))
+            .Returns(kitchenOrder)
+            .Verifiable();
+    }
+
+    private static BumpRequest CreateBumpRequest()
+    {
+        return new BumpRequest
+        {
+            NeedToClear = false,
+            OrderId = TestHelper.Fixture.Create<Guid>(),
+            TerminalCode = TestHelper.Fixture.Create<string>()
+        };
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using Microsoft.Data.Sqlite;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.DbContext
+{
+    public static class DatabaseHelper
+    {
+        public static void DeleteDatabase(string dbName)
+        {
+            SqliteConnection.ClearAllPools();
+
+            if (System.IO.File.Exists(dbName))
+            {
+                System.IO.File.Delete(dbName);
+            }
+            else
+            {
+                throw new Exception("Database not found");
+            }
+        }
+
+        public static string GetDbConnectionString(string dbName)
+        {
+            if (string.IsNullOrEmpty(dbName))
+            {
+                throw new ArgumentException("Database name is null or empty", nameof(dbName));
+            }
+
+            var builder = new SqliteConnectionStringBuilder()
+            {
+                DataSource = AppContext.BaseDirectory + @"\" + dbName,
+                Mode = SqliteOpenMode.ReadWriteCreate,
+                Cache = SqliteCacheMode.Private,
+                ForeignKeys = true,
+                Pooling = true
+            };
+
+            return builder.ToString();
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Threading.Tasks;
+using AutoFixture;
+using Microsoft.Extensions.Logging;
+using Moq;
+using Brarovo.Front.Api.KdsBalancerPlugin.Database.Contracts;
+using Brarovo.Front.Api.KdsBalancerPlugin.Models.Enums;
+using Brarovo.Front.Api.KdsBalancerPlugin.Models.Settings;
+using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
+using Brarovo.Front.Api.KdsBalancerPlugin.Database;
+using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
+using Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.DbContext;
+using Xunit;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.Repositories.Base
+{
+    [CollectionDefinition("Repository collection")]
+    public class RepositoryCollection : ICollectionFixture<RepositoryFixture>
+    {
+    }
+
+    public sealed class RepositoryFixture : IAsyncLifetime
+    {
+        public IDbContext DbContext { get; }
+        public readonly Mock<IPluginLogger> LoggerMock = new Mock<IPluginLogger>();
+
+        private const string DbName = "RepositoriesTests.db";
+
+        public RepositoryFixture()
+        {
+            var settings = CreateSettings();
+            DbContext = new Database.DbContext(DatabaseHelper.GetDbConnectionString(DbName), LoggerMock.Object, settings);
+        }
+
+        public async Task InitializeAsync()
+        {
+            await DbContext.InitSchemaAsync();
+        }
+
+        public Task DisposeAsync()
+        {
+            try
+            {
+                DatabaseHelper.DeleteDatabase(DbName);
+            }
+            catch
+            {
+                // Ignore cleanup errors in tests
+            }
+
+            return Task.CompletedTask;
+        }
+
+        private static PluginSettings CreateSettings()
+        {
+            return new PluginSettings(
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<BalancingMode>(),
+                TestHelper.Fixture.CreateMany<BalancingParameters>().ToList(),
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<int>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<int>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<LogLevel>(),
+                24,
+                new CacheClearingSettings(0, 0));
+        }
+    }
+}
