@@ -1,0 +1,31 @@
+using Brarovo.Front.Api.Data.Organization;
+using Brarovo.Front.Api.RemotingHelpers;
+using FluentAssertions;
+using Moq;
+using Xunit;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.FrontApi
+{
+    public sealed class OperationServiceFacadeTests
+    {
+        [Fact]
+        public void RegisteredExternalOperation_CalledThroughTheHost_CrossesBinaryFormatterBothWays()
+        {
+            RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> registered = null;
+            var host = new Mock<IOperationServiceInternal>();
+            host.Setup(h => h.RegisterExternalOperation("kds", "status",
+                    It.IsAny<RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]>>()))
+                .Callback((string _, string _, RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> f) => registered = f)
+                .Returns(Mock.Of<IDisposable>());
+            host.Setup(h => h.CallExternalOperation(7, "kds", "status", It.IsAny<byte[]>(), It.IsAny<ITerminal>()))
+                .Returns((int module, string _, string _, byte[] raw, ITerminal _) => registered.Invoke((raw, "T1", module, Guid.Empty)));
+            IOperationService facade = new OperationServiceFacade(host.Object);
+
+            facade.RegisterExternalOperation<string, string>("kds", "status",
+                call => $"{call.request} from {call.terminalName}/{call.clientModuleId}", null, null);
+            var answer = facade.CallExternalOperation<string, string>(7, "kds", "status", "ping", null, null, null);
+
+            answer.Should().Be("ping from T1/7");
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Brarovo Front SDK (the host's API): only what 003, the plug-in and its tests use.
+using System;
+
+namespace Brarovo.Front.Api.Data.Assortment
+{
+	public interface IProductTag
+	{
+		Guid Id { get; }
+		IProductTagGroup Group { get; }
+		string Value { get; }
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Brarovo Front SDK (the host's API): only what 003, the plug-in and its tests use.
+namespace Brarovo.Front.Api.Data.DataTransferObjects
+{
+	public class FoodValue
+	{
+	}
+}

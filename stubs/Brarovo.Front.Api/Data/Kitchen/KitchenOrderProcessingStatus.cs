@@ -1,0 +1,16 @@
+// Stand-in for the Brarovo Front SDK (the host's API): only what 003, the plug-in and its tests use.
+namespace Brarovo.Front.Api.Data.Kitchen
+{
+	public enum KitchenOrderProcessingStatus
+	{
+		Idle,
+		Queued,
+		Cooking4,
+		Complete,
+		Served,
+		NotOrdered,
+		Pending,
+		Waiting,
+		WaitingForPreparation
+	}
+}

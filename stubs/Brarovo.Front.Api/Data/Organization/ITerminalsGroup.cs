@@ -1,0 +1,10 @@
+// Stand-in for the Brarovo Front SDK (the host's API): only what 003, the plug-in and its tests use.
+using Brarovo.Front.Api.Data.Organization.Sections;
+
+namespace Brarovo.Front.Api.Data.Organization
+{
+	public interface ITerminalsGroup
+	{
+		ITable DefaultTable { get; }
+	}
+}

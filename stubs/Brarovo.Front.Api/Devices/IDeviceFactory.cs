@@ -1,0 +1,12 @@
+// Stand-in for the Brarovo Front SDK (the host's API): only what 003, the plug-in and its tests use.
+using Brarovo.Front.Api.Data.Device.Settings;
+
+namespace Brarovo.Front.Api.Devices
+{
+	public interface IDeviceFactory
+	{
+		string FactoryCode { get; }
+		string Description { get; }
+		DeviceSettings DefaultDeviceSettings { get; }
+	}
+}
