@@ -40,7 +40,7 @@ public sealed class ExternalDataManagerTests
         var order = new KitchenOrderBuilder(Guid.NewGuid()).Build(false);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.order,
+            _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.Data,
                 nameof(GetKitchenOrderData_EmptyDataInOrder_ReturnsNull));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -55,7 +55,7 @@ public sealed class ExternalDataManagerTests
         var order = new KitchenOrderBuilder(Guid.NewGuid()).Build(false);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.json,
+            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.State,
                 nameof(GetKitchenOrderData_EmptyStateInOrder_ReturnsNull));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -73,7 +73,7 @@ public sealed class ExternalDataManagerTests
             .WithExternalDataItem(_stateKey, data, true)
             .Build(false);
 
-        var result = _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.order,
+        var result = _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.Data,
             nameof(GetKitchenOrderData_GetEmptyDataButOrderHasState_ReturnsNull));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -92,7 +92,7 @@ public sealed class ExternalDataManagerTests
             .Build(false);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.json,
+            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.State,
                 nameof(GetKitchenOrderData_GetEmptyStateButOrderHasData_ReturnsNull));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -114,7 +114,7 @@ public sealed class ExternalDataManagerTests
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedState, _stateKey);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.json,
+            _sut.GetKitchenOrderData<KitchenOrderStateData>(order.Id, ExternalDataType.State,
                 nameof(GetKitchenOrderData_GetStateById_ReturnsState));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -136,7 +136,7 @@ public sealed class ExternalDataManagerTests
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.order,
+            _sut.GetKitchenOrderData<KitchenOrderData>(order.Id, ExternalDataType.Data,
                 nameof(GetKitchenOrderData_GetDataById_ReturnsData));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -159,7 +159,7 @@ public sealed class ExternalDataManagerTests
             .Build(false);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.order, false,
+            _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.Data, false,
                 nameof(GetKitchenOrderData_GetDataByOrder_ReturnsData));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -182,7 +182,7 @@ public sealed class ExternalDataManagerTests
             .Build(false);
 
         var result =
-            _sut.GetKitchenOrderData<KitchenOrderStateData>(order, ExternalDataType.json, false,
+            _sut.GetKitchenOrderData<KitchenOrderStateData>(order, ExternalDataType.State, false,
                 nameof(GetKitchenOrderData_GetStateByOrder_ReturnsState));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -202,7 +202,7 @@ public sealed class ExternalDataManagerTests
             .Build(false);
 
         var result =
-            _sut.GetKitchenOrderDataString(order, ExternalDataType.json, false,
+            _sut.GetKitchenOrderDataString(order, ExternalDataType.State, false,
                 nameof(GetKitchenOrderDataString_GetState_ReturnsString));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -222,7 +222,7 @@ public sealed class ExternalDataManagerTests
             .Build(false);
 
         var result =
-            _sut.GetKitchenOrderDataString(order, ExternalDataType.order, false,
+            _sut.GetKitchenOrderDataString(order, ExternalDataType.Data, false,
                 nameof(GetKitchenOrderDataString_GetData_ReturnsString));
 
         using (new FluentAssertions.Execution.AssertionScope())
@@ -398,7 +398,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderDataString(order, ExternalDataType.order, true,
+        _sut.GetKitchenOrderDataString(order, ExternalDataType.Data, true,
             nameof(GetKitchenOrderDataString_InternalOnlyTrue_HasExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -414,7 +414,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderDataString(order, ExternalDataType.order, true,
+        _sut.GetKitchenOrderDataString(order, ExternalDataType.Data, true,
             nameof(GetKitchenOrderDataString_InternalOnlyTrue_HasNoExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -432,7 +432,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderDataString(order, ExternalDataType.order, false,
+        _sut.GetKitchenOrderDataString(order, ExternalDataType.Data, false,
             nameof(GetKitchenOrderDataString_InternalOnlyFalse_HasExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -448,7 +448,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderDataString(order, ExternalDataType.order, false,
+        _sut.GetKitchenOrderDataString(order, ExternalDataType.Data, false,
             nameof(GetKitchenOrderDataString_InternalOnlyFalse_HasNoExternalData_ShouldRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Once);
@@ -466,7 +466,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.order, true,
+        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.Data, true,
             nameof(GetKitchenOrderData_InternalOnlyTrue_HasExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -482,7 +482,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.order, true,
+        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.Data, true,
             nameof(GetKitchenOrderData_InternalOnlyTrue_HasNoExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -500,7 +500,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.order, false,
+        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.Data, false,
             nameof(GetKitchenOrderData_InternalOnlyFalse_HasExternalData_ShouldNotRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Never);
@@ -516,7 +516,7 @@ public sealed class ExternalDataManagerTests
 
         Setup_TryGetKitchenOrderExternalDataByKey(externalSerializedData, _dataKey);
 
-        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.order, false,
+        _sut.GetKitchenOrderData<KitchenOrderData>(order, ExternalDataType.Data, false,
             nameof(GetKitchenOrderData_InternalOnlyFalse_HasNoExternalData_ShouldRequestExternalData));
 
         _pluginContextServiceMock.Verify(s => s.TryGetKitchenOrderExternalDataByKey(order, _dataKey), Times.Once);

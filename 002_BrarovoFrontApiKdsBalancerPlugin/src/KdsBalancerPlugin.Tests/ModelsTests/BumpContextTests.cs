@@ -70,7 +70,7 @@ public sealed class BumpContextTests
     [Fact]
     public void UpdateKitchenOrderState_ShouldHaveUpdatedState()
     {
-        var state = KitchenOrderState.In_progress;
+        var state = KitchenOrderState.Cooking;
         var context = new BumpContext(
             TestHelper.Fixture.Create<Guid>(),
             TestHelper.Fixture.Create<bool>(),

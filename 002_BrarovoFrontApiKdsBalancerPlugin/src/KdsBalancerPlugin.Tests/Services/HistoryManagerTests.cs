@@ -370,9 +370,10 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 number: TestHelper.Fixture.Create<int>(),
                 status: TestHelper.Fixture.Create<OrderStatus>(),
                 state: TestHelper.Fixture.Create<KitchenOrderState>(),
-                isCorrectionPrinted: TestHelper.Fixture.Create<bool>()
+                skipCar: TestHelper.Fixture.Create<bool>()
             );
         }
+#if LEGACY_API
         private static EventContext CreateEventContext()
         {
             return new EventContext
@@ -486,6 +487,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             );
         }
 
+#endif
         #endregion
     }
 }

@@ -11,10 +11,10 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer
         public int QueueTypeCode { get; }
         public QueueData QueueData { get; }
 
-        public QueueByQueueType(string queueTypeId, QueueData queue, int queueTypeCode)
+        public QueueByQueueType(string queueTypeId, QueueData queueData, int queueTypeCode)
         {
             QueueTypeId = queueTypeId;
-            QueueData = queue;
+            QueueData = queueData;
             QueueTypeCode = queueTypeCode;
         }
 

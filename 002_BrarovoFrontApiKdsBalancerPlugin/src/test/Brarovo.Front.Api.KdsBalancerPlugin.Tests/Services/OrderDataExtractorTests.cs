@@ -45,7 +45,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         // Assert
@@ -64,7 +64,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         // Assert
@@ -85,7 +85,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         // Assert
@@ -97,7 +97,7 @@ public sealed partial class OrderDataExtractorTests
     public void ExtractOrderData_BumpContextNull_DoNotUpdateOrderStatus()
     {
         // Arrange
-        var expectedState = KitchenOrderState.New;
+        var expectedState = KitchenOrderState.Queued;
         var orderData = CreateOrderData();
         orderData.UpdateState(expectedState);
         orderData.SetSkipCarStatus(false);
@@ -107,7 +107,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, null);
 
         //Assert
@@ -118,7 +118,7 @@ public sealed partial class OrderDataExtractorTests
     public void ExtractOrderData_BumpContextOrderStateNull_DoNotUpdateOrderStatus()
     {
         // Arrange
-        var expectedState = KitchenOrderState.New;
+        var expectedState = KitchenOrderState.Queued;
         var orderData = CreateOrderData();
         orderData.UpdateState(expectedState);
         orderData.SetSkipCarStatus(false);
@@ -131,7 +131,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         //Assert
@@ -142,8 +142,8 @@ public sealed partial class OrderDataExtractorTests
     public void ExtractOrderData_BumpContextOrderStatusNotNull_UpdateOrderStatus()
     {
         // Arrange
-        var expectedState = KitchenOrderState.New;
-        var newState = KitchenOrderState.Ready;
+        var expectedState = KitchenOrderState.Queued;
+        var newState = KitchenOrderState.Completed;
         var orderData = CreateOrderData();
         orderData.UpdateState(expectedState);
         orderData.SetSkipCarStatus(false);
@@ -156,7 +156,7 @@ public sealed partial class OrderDataExtractorTests
         EventContext eventContext = CreateEventContext();
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext orderContext) = 
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         // Assert
@@ -167,8 +167,8 @@ public sealed partial class OrderDataExtractorTests
     public void ExtractOrderData_HasNewItems_ShouldAddToOrderData()
     {
         // Arrange
-        var expectedState = KitchenOrderState.New;
-        var newState = KitchenOrderState.Ready;
+        var expectedState = KitchenOrderState.Queued;
+        var newState = KitchenOrderState.Completed;
         var orderData = CreateOrderData();
         orderData.UpdateState(expectedState);
         orderData.SetSkipCarStatus(false);
@@ -188,7 +188,7 @@ public sealed partial class OrderDataExtractorTests
         eventContext.SetOrder(order);
 
         // Act
-        (EventEffect _, DeletedKitchenItems _, OrderContext _) = 
+        (EventContext _, BumpContext _, OrderContext _) = 
             _sut.ExtractOrderData(eventContext, bumpContext);
 
         // Assert

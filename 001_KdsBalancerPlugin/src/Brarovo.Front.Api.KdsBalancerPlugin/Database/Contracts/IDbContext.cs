@@ -1,0 +1,8 @@
+using System.Data;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Database.Contracts;
+
+public interface IDbContext
+{
+    IDbConnection CreateConnection();
+}

@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Enums;
+
+public enum BalancingMode
+{
+    MinByOrderAmount,
+    BY_TERMINAL
+}

@@ -1,0 +1,9 @@
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
+
+public interface IHasCache
+{
+    /// <summary>
+    /// Очищает кэш сервиса.
+    /// </summary>
+    void ClearCache();
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
+
+public interface IRazorRunnerService
+{
+    void UpdateRazorAssemblyReference(string brarovoApiAssemblyToUse, IEnumerable<string> allowedAssembliesReferences);
+
+    string RunCompile(string template, object model);
+
+    void Compile(string template, string key, Type modelType);
+}

@@ -1,0 +1,5 @@
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Metrics.Contracts;
+
+public interface IManagedCounterMetric : IMetric
+{
+}

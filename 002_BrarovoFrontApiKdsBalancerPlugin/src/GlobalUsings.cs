@@ -1,0 +1,4 @@
+global using AutoFixture;
+global using FluentAssertions;
+global using Moq;
+global using Xunit;
