@@ -1,0 +1,13 @@
+// Part of the stand-in for the Brarovo Front program (the point-of-sale host that loads plug-ins).
+using System;
+using Brarovo.Front.Api.Data.Payments;
+
+namespace Brarovo.Front.Host.Entities
+{
+    public sealed class PaymentType : IPaymentType
+    {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+    }
+}
