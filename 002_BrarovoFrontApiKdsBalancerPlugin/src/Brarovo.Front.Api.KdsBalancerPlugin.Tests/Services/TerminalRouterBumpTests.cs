@@ -48,7 +48,7 @@ public sealed partial class TerminalRouterBumpTests
     {
         //arrange
         var shift = 4;
-        var orderStatus = KitchenOrderState.Opened;
+        var orderStatus = KitchenOrderState.Queued;
         var source = TestHelper.Fixture.Create<string>();
         var orderType = TestHelper.Fixture.Create<Guid>();
             
@@ -90,7 +90,7 @@ public sealed partial class TerminalRouterBumpTests
         var bumpContext = CreateBumpContext(terminalCode: terminalConfig.Code);
 
         //act
-        var context = terminalRouter.ProcessBumpRequest(eventContext, bumpContext).updatedBumpContext;
+        var context = terminalRouter.ProcessBumpRequest(eventContext, bumpContext).Item2;
 
         //verify
         _routingRepositoryMock.Verify(r => r.GetWithItemsRouting(It.IsAny<Guid>()), Times.Never);

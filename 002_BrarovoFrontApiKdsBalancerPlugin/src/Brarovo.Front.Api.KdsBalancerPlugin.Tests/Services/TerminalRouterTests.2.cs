@@ -64,7 +64,7 @@ public sealed partial class TerminalRouterTests
         var terminalRouter = SetupTerminalRouter(configuration);
 
         // Act
-        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).routing;
+        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).Item5;
 
         // Assert
         var orderItemRouting = result.TerminalsRouting.First().OrderItemsRouting.FirstOrDefault(i => i.ItemId == orderItem.Id);
@@ -128,7 +128,7 @@ public sealed partial class TerminalRouterTests
         var terminalRouter = SetupTerminalRouter(configuration);
 
         // Act
-        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).routing;
+        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).Item5;
 
         // Assert
         result.TerminalsRouting.First().OrderItemsRouting.Should().BeEmpty();
@@ -192,7 +192,7 @@ public sealed partial class TerminalRouterTests
         var terminalRouter = SetupTerminalRouter(configuration);
 
         // Act
-        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).routing;
+        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).Item5;
 
         // Assert
         var orderItemRouting = result.TerminalsRouting.First().OrderItemsRouting.FirstOrDefault(i => i.ItemId == orderItem.Id);
@@ -260,7 +260,7 @@ public sealed partial class TerminalRouterTests
         var terminalRouter = SetupTerminalRouter(configuration);
 
         // Act
-        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).routing;
+        var result = terminalRouter.Route(eventContext, bumpContext, order, queue).Item5;
 
         // Assert
         var orderItemRouting = result.TerminalsRouting.First().OrderItemsRouting.FirstOrDefault(i => i.ItemId == orderItem.Id);

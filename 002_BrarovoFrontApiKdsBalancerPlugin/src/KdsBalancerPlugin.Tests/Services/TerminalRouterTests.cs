@@ -46,7 +46,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 // OrderStatusAtBrarovoFront?
                 OrderStatus.New,
                 // CurrentStatus?
-                KitchenOrderState.AWAITING,
+                KitchenOrderState.Queued,
                 // Source code?
                 sourceCode,
                 // Is prepaid?
@@ -89,7 +89,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             terminal.OrdersPredicate = CreateOrderPredicate();
             terminal.MainItemsPredicates = new List<MainItemsPredicate>();
             terminal.ShowEmptyOrders = true;
-            terminal.OrdersPredicate.ShowStatuses = new List<string> { KitchenStatusHelper.GetOrderStatusName(KitchenOrderState.PREPARING) };
+            terminal.OrdersPredicate.ShowStatuses = new List<string> { KitchenStatusHelper.GetOrderStatusName(KitchenOrderState.Cooking) };
             configuration.Terminals.Add(terminal);
             
             var queueContext = CreateQueueContext(new[] {2, 4});
@@ -104,7 +104,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 // OrderStatusAtBrarovoFront?
                 OrderStatus.New,
                 // CurrentStatus?
-                KitchenOrderState.AWAITING,
+                KitchenOrderState.Queued,
                 // Source code?
                 TestHelper.Fixture.Create<string>(),
                 // Is prepaid?
@@ -136,7 +136,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
         public void Route_StatusesRestriction_OrderHasSuitableStatus_ReturnsNotEmptyResult()
         {
             // Arrange
-            var status = KitchenOrderState.PREPARING;
+            var status = KitchenOrderState.Cooking;
             var orderTypeId = TestHelper.Fixture.Create<Guid>();
             var configurationData = PluginConfigurationHelper.CreateEmptyConfigurationData();
             var configuration = PluginConfigurationHelper.Create(configurationData);
@@ -194,7 +194,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
         public void Route_NoItemsToRoute_TerminalShouldNotShowEmptyOrders_ReturnsEmptyResult()
         {
             // Arrange
-            var status = KitchenOrderState.AWAITING;
+            var status = KitchenOrderState.Queued;
             var configurationData = PluginConfigurationHelper.CreateEmptyConfigurationData();
             var configuration = PluginConfigurationHelper.Create(configurationData);
             var terminal = ModelsHelper.CreateEmptyTerminal();
@@ -252,7 +252,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
         {
             // Arrange
             const int queueOneCode = 4;
-            const KitchenOrderState status = KitchenOrderState.AWAITING;
+            const KitchenOrderState status = KitchenOrderState.Queued;
             var sourceCode = TestHelper.Fixture.Create<string>();
             var orderTypeId = TestHelper.Fixture.Create<Guid>();
             var configurationData = PluginConfigurationHelper.CreateEmptyConfigurationData();

@@ -31,7 +31,7 @@ public sealed partial class TerminalRouterTests
     public void Route_InactiveTerminal_HasBackupTerminal_OrderPassMainTerminalRestrictions_ReturnsNotEmptyResult()
     {
         int orderQueueCode = 4;
-        KitchenOrderState orderStatus = KitchenOrderState.New;
+        KitchenOrderState orderStatus = KitchenOrderState.Queued;
         string orderSourceCode = TestHelper.Fixture.Create<string>();
         Guid orderType = TestHelper.Fixture.Create<Guid>();
 
@@ -92,7 +92,7 @@ public sealed partial class TerminalRouterTests
     public void Route_InactiveTerminal_HasBackupTerminal_ReturnsBackupTerminalCode()
     {
         int orderQueueCode = 4;
-        KitchenOrderState orderStatus = KitchenOrderState.New;
+        KitchenOrderState orderStatus = KitchenOrderState.Queued;
         string orderSourceCode = TestHelper.Fixture.Create<string>();
         Guid orderType = TestHelper.Fixture.Create<Guid>();
 
@@ -168,7 +168,7 @@ public sealed partial class TerminalRouterTests
             TestHelper.Fixture.Create<Guid>(),
             TestHelper.Fixture.Create<int>(),
             OrderStatus.New,
-            KitchenOrderState.New,
+            KitchenOrderState.Queued,
             TestHelper.Fixture.Create<string>(),
             true,
             false,
@@ -218,7 +218,7 @@ public sealed partial class TerminalRouterTests
             TestHelper.Fixture.Create<Guid>(),
             TestHelper.Fixture.Create<int>(),
             OrderStatus.New,
-            KitchenOrderState.New,
+            KitchenOrderState.Queued,
             TestHelper.Fixture.Create<string>(),
             true,
             false,
@@ -257,7 +257,7 @@ public sealed partial class TerminalRouterTests
             TestHelper.Fixture.Create<Guid>(),
             TestHelper.Fixture.Create<int>(),
             OrderStatus.New,
-            KitchenOrderState.New,
+            KitchenOrderState.Queued,
             TestHelper.Fixture.Create<string>(),
             true,
             false,

@@ -9,7 +9,6 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Enums;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
-using Scrutor;
 using System;
 using Xunit;
 using TestDoubleOf = Moq.Mock;

@@ -630,7 +630,8 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 			bool OrderStatePredicateResult() => predicate.OrderStates.Count == 0
 			                                    || predicate.OrderStates.Contains(orderContext.State);
 
-			bool QueueCodePredicateResult() => true;
+			bool QueueCodePredicateResult() => predicate.QueueCodes.Count == 0
+			                                   || queueCodes.Any(predicate.QueueCodes.Contains);
 
 			#endregion
 		}
