@@ -117,10 +117,10 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests
             BalancingMode balancingMode = BalancingMode.MinByOrderAmount;
             IReadOnlyCollection<BalancingParameters> balancingParameters = new[]
                                                                            {
-                                                                               new BalancingParameters(quantity: 1, scheme: new[] { "KVS01" }),
-                                                                               new BalancingParameters(quantity: 2, scheme: new[] { "KVS02" }),
-                                                                               new BalancingParameters(quantity: 3, scheme: new[] { "KVS03" }),
-                                                                               new BalancingParameters(quantity: 4, scheme: new[] { "KVS24" })
+                                                                               new BalancingParameters(queue: 1, terminalCodes: new[] { "KVS01" }),
+                                                                               new BalancingParameters(queue: 2, terminalCodes: new[] { "KVS02" }),
+                                                                               new BalancingParameters(queue: 3, terminalCodes: new[] { "KVS03" }),
+                                                                               new BalancingParameters(queue: 4, terminalCodes: new[] { "KVS24" })
                                                                            };
             const string specGrillTemplate = "SpecGrillTemplate.cshtml";
             const string pickListTemplate = "PickListTemplate.cshtml";

@@ -3,5 +3,6 @@ namespace Brarovo.Front.Api.CloudApi.Client
 {
 	public interface ICloudContext
 	{
+		bool IsConnected { get; }
 	}
 }

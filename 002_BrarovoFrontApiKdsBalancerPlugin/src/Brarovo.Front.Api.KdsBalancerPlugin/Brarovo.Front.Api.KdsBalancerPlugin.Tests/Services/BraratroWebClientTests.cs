@@ -1,5 +1,6 @@
 using System;
 using Moq;
+using Brarovo.Front.Api.CloudApi.Client;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services;
 using FluentAssertions;

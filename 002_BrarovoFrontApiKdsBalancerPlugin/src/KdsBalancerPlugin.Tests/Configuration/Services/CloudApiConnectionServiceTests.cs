@@ -46,6 +46,16 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
         }
 
         [Fact]
+        public void Notification_ShouldUpdateState()
+        {
+            var service = new CloudApiConnectionService(_mockPluginContext.Object, _mockLogger.Object);
+
+            _notificationCallback("Alive");
+
+            service.State.Should().Be(CloudApiConnectionState.Alive);
+        }
+
+        [Fact]
         public void Dispose_ShouldDisposeSubscription()
         {
             // Arrange

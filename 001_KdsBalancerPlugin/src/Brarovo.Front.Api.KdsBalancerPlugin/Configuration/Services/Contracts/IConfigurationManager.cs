@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Models;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Services.Contracts;
@@ -10,4 +12,10 @@ public interface IConfigurationManager
     PluginConfiguration GetConfiguration();
 
     void Update(PluginConfiguration configuration);
+
+    void InitializeConfiguration(CancellationToken cancellationToken);
+
+    void UpdateConfigurationFromKds(KdsConfigResponse response);
+
+    Task RegisterConfigurationFetchFromBraratroWebAsync(TimeSpan period);
 }

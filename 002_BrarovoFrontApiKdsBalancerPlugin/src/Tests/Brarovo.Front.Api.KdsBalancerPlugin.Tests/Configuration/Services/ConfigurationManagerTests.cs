@@ -17,6 +17,7 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Config;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services;
+using Data = Models.Dto.Config.Data;
 
 public sealed class ConfigurationManagerTests
 {
@@ -158,9 +159,28 @@ public sealed class ConfigurationManagerTests
         await Task.Delay(3000);
 
         // Assert
-        _loggerMock.Verify(l => l.Error(It.IsAny<Exception>()), Times.Never);
+        _loggerMock.Verify(l => l.Error(It.IsAny<Exception>(), It.IsAny<string>()), Times.Never);
     }
     
+    [Fact]
+    public async Task RegisterConfigurationFetchFromBraratroWebAsync_CloudConnected_UpdatesConfiguration()
+    {
+        InitializeConfigurationFromFile(_fixture.Create<PluginConfiguration>());
+        var response = _fixture.Create<KdsConfigResponse>();
+        _cloudContextMock.Setup(c => c.IsConnected).Returns(true);
+        _externalServiceMock.Setup(es => es.GetKdsConfigAsync(It.IsAny<ICloudServiceClient>(), It.IsAny<CancellationToken>()))
+            .ReturnsAsync(response);
+        var changed = new TaskCompletionSource<ConfigurationChangedEventArgs>();
+        _sut.ConfigurationChanged += (_, e) => changed.TrySetResult(e);
+
+        var fetch = _sut.RegisterConfigurationFetchFromBraratroWebAsync(TimeSpan.FromMilliseconds(50));
+        var args = await changed.Task.WaitAsync(TimeSpan.FromSeconds(5));
+        _sut.Dispose();
+        await fetch;
+
+        args.Configuration.Terminals.Should().BeEquivalentTo(response.Data.Terminals);
+    }
+
     private void InitializeConfigurationFromFile(PluginConfiguration initialConfig)
     {
         _externalServiceMock.Setup(es => es.GetConfigurationFromBraratroWeb(It.IsAny<CancellationToken>()))

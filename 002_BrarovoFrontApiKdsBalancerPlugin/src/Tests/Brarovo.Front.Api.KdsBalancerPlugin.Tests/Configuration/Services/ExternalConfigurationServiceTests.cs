@@ -1,6 +1,7 @@
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services;
 
 using AutoFixture;
+using Configuration.Models;
 using Configuration.Services;
 using Configuration.Services.Contracts;
 using Moq;
@@ -28,5 +29,16 @@ public sealed class ExternalConfigurationServiceTests
             _loggerMock.Object,
             _webClientMock.Object,
             _cloudApiMock.Object);
+    }
+
+    [Fact]
+    public void GetConfigurationFromBraratroWeb_WebAnswers_ReturnsItsConfiguration()
+    {
+        var response = _fixture.Build<KdsConfigResponse>().With(r => r.Error, false).Create();
+        _webClientMock.Setup(c => c.GetConfiguration()).Returns(response);
+
+        var result = _sut.GetConfigurationFromBraratroWeb(CancellationToken.None);
+
+        result.Terminals.Should().BeEquivalentTo(response.Data.Terminals);
     }
 }
