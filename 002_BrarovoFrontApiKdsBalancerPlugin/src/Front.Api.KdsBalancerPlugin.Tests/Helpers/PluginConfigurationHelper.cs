@@ -19,14 +19,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers
             };
         }
 
-        public static PluginConfiguration Create(Data data)
+        public static PluginConfiguration Create(Data configurationData)
         {
             var config = new KdsConfigResponse
             {
                 Warning = false,
                 Error = false,
                 FormValidationError = false,
-                Data = data,
+                Data = configurationData,
             };
 
             var pluginConfiguration = PluginConfiguration.CreateFrom(config);
@@ -54,6 +54,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers
 
             var pluginConfiguration = PluginConfiguration.CreateFrom(config);
             return pluginConfiguration;
+        }
+
+        public static PluginConfiguration Create(
+            IEnumerable<QueueGroup> queues,
+            IEnumerable<QueueType> queueTypes = null,
+            IEnumerable<Terminal> useTerminals = null)
+        {
+            return Create(queues?.ToList(), queueTypes?.ToList(), useTerminals?.ToList());
         }
 
         private static Data CreateData(

@@ -13,8 +13,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.KitchenItem
         [JsonProperty] public bool IsDeleted { get; private set; }
         public bool CanBeBalanced { get; set; }
 
-        public bool IsFinished => ProcessingStatus == KitchenOrderItemProcessingStatus.Complete ||
-                                  ProcessingStatus == KitchenOrderItemProcessingStatus.Served;
+        public bool IsFinished => ProcessingStatus is KitchenOrderItemProcessingStatus.Complete
+            or KitchenOrderItemProcessingStatus.Served or KitchenOrderItemProcessingStatus.Processed
+            or KitchenOrderItemProcessingStatus.Finished or KitchenOrderItemProcessingStatus.FinishedNotCooked;
 
         public void UpdateStatus(KitchenOrderItemProcessingStatus newStatus)
         {

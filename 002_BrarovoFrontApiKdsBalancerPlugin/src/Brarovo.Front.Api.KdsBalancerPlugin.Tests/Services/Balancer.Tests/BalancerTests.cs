@@ -462,7 +462,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                     new QueueData(new Dto.Queue
                     {
                         Code = code, Id = "1", TypeId = oldTypeId, IsActive = true
-                    }, load: 0), code));
+                    }, 0), code));
 
             PluginConfiguration config2 = PluginConfigurationHelper.Create();
 
@@ -752,7 +752,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
         {
             return new OrderContext(
                 Guid.NewGuid(), Guid.NewGuid(),
-                TestHelper.Fixture.Create<int>(), OrderStatus.New, KitchenOrderState.NotCooked,
+                TestHelper.Fixture.Create<int>(), OrderStatus.New, KitchenOrderState.Queued,
                 source ?? string.Empty, false, false, [],
                 null, KitchenOrderProcessingStatus.Waiting, items, []
             );

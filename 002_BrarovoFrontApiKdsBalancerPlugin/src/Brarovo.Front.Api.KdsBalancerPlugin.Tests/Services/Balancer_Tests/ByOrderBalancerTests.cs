@@ -136,14 +136,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 orderNumber: _orderContext.OrderNumber,
                 orderStatus: OrderStatus.Closed,
                 state: _orderContext.State,
-                sourceName: _orderContext.SourceName,
+                originName: _orderContext.SourceName,
                 isPaymentProcessed: _orderContext.IsPaymentProcessed,
                 skipCar: _orderContext.SkipCar,
                 paymentTypeIds: _orderContext.PaymentTypeIds,
                 orderTypeId: _orderContext.OrderTypeId,
                 kitchenProcessingStatus: _orderContext.KitchenProcessingStatus,
                 kitchenItems: _orderContext.KitchenItems,
-                deletedItems: _orderContext.SavedDeletedItems
+                savedDeletedItems: _orderContext.SavedDeletedItems
             );
 
             _sut.Balance(_eventContext,
@@ -175,14 +175,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 orderNumber: _orderContext.OrderNumber,
                 orderStatus: _orderContext.OrderStatus,
                 state: _orderContext.State,
-                sourceName: _orderContext.SourceName,
+                originName: _orderContext.SourceName,
                 isPaymentProcessed: _orderContext.IsPaymentProcessed,
                 skipCar: _orderContext.SkipCar,
                 paymentTypeIds: _orderContext.PaymentTypeIds,
                 orderTypeId: _orderContext.OrderTypeId,
                 kitchenProcessingStatus: _orderContext.KitchenProcessingStatus,
                 kitchenItems: [finishedItemA, finishedItemB, finishedItemC],
-                deletedItems: []
+                savedDeletedItems: []
             );
 
             _sut.Balance(_eventContext,
@@ -216,14 +216,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 orderNumber: _orderContext.OrderNumber,
                 orderStatus: _orderContext.OrderStatus,
                 state: _orderContext.State,
-                sourceName: _orderContext.SourceName,
+                originName: _orderContext.SourceName,
                 isPaymentProcessed: _orderContext.IsPaymentProcessed,
                 skipCar: _orderContext.SkipCar,
                 paymentTypeIds: _orderContext.PaymentTypeIds,
                 orderTypeId: _orderContext.OrderTypeId,
                 kitchenProcessingStatus: _orderContext.KitchenProcessingStatus,
                 kitchenItems: [],
-                deletedItems: [deletedA, deletedB, deletedC]);
+                savedDeletedItems: [deletedA, deletedB, deletedC]);
 
             _sut.Balance(_eventContext,
                 _bumpContext,
@@ -256,14 +256,14 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 orderNumber: _orderContext.OrderNumber,
                 orderStatus: _orderContext.OrderStatus,
                 state: _orderContext.State,
-                sourceName: _orderContext.SourceName,
+                originName: _orderContext.SourceName,
                 isPaymentProcessed: _orderContext.IsPaymentProcessed,
                 skipCar: _orderContext.SkipCar,
                 paymentTypeIds: _orderContext.PaymentTypeIds,
                 orderTypeId: _orderContext.OrderTypeId,
                 kitchenProcessingStatus: _orderContext.KitchenProcessingStatus,
                 kitchenItems: [modifiedItemA, modifiedItemB, _itemC],
-                deletedItems: []
+                savedDeletedItems: []
             );
 
             _sut.Balance(_eventContext,
@@ -422,22 +422,22 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 kitchenOrderId: Guid.NewGuid(),
                 orderNumber: TestHelper.Fixture.Create<int>(),
                 orderStatus: OrderStatus.New,
-                state: KitchenOrderState.Ready,
-                sourceName: source ?? string.Empty,
+                state: KitchenOrderState.ReadyForCooking,
+                originName: source ?? string.Empty,
                 isPaymentProcessed: false,
                 skipCar: false,
                 paymentTypeIds: Array.Empty<Guid>(),
                 orderTypeId: null,
                 kitchenProcessingStatus: KitchenOrderProcessingStatus.NotOrdered,
                 kitchenItems: items,
-                deletedItems: savedDeletedItems ?? []);
+                savedDeletedItems: savedDeletedItems ?? []);
 
         /// <summary>
         /// Создаёт EventContext с моком кухонного заказа и без заказа.
         /// </summary>
         private static EventContext CreateEventContext()
             => new(
-                terminalId: Guid.NewGuid(),
+                processId: Guid.NewGuid(),
                 kitchenOrder: new KitchenOrderMock(),
                 order: null);
 
@@ -458,7 +458,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
             Guid? cookingPlace = null)
             => new KitchenOrderItem(
                 id: TestHelper.Fixture.Create<Guid>(),
-                parentId: TestHelper.Fixture.Create<Guid>(),
+                kitchenParentId: TestHelper.Fixture.Create<Guid>(),
                 productName: TestHelper.Fixture.Create<string>(),
                 productId: TestHelper.Fixture.Create<Guid>(),
                 processingStatus: status ?? TestHelper.Fixture.Create<KitchenOrderItemProcessingStatus>(),
@@ -466,7 +466,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 amount: TestHelper.Fixture.Create<decimal>(),
                 deleted: TestHelper.Fixture.Create<bool>(),
                 isModifier: TestHelper.Fixture.Create<bool>(),
-                amountIndependentOfParentAmount: TestHelper.Fixture.Create<bool>(),
+                amountIndepended: TestHelper.Fixture.Create<bool>(),
                 isSeparate: TestHelper.Fixture.Create<bool>());
 
         /// <summary>
@@ -477,7 +477,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
             KitchenOrderItemProcessingStatus status) =>
             new(
                 id: item.Id,
-                parentId: item.ParentId,
+                kitchenParentId: item.ParentId,
                 productName: item.ProductName,
                 productId: item.ProductId,
                 processingStatus: status,
@@ -485,7 +485,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 amount: item.Amount,
                 deleted: item.Deleted,
                 isModifier: item.IsModifier,
-                amountIndependentOfParentAmount: item.AmountIndependentOfParentAmount,
+                amountIndepended: item.AmountIndependentOfParentAmount,
                 isSeparate: item.IsSeparate);
 
         /// <summary>

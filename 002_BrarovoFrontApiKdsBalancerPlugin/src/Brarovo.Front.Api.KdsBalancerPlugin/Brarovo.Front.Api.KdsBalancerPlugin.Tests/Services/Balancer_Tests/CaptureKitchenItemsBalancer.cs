@@ -37,6 +37,8 @@ internal class CaptureKitchenItemsBalancer(
 /// Подходит для тестов с «пустыми» очередями при фильтрации уже-в-работе айтемов.
 /// </summary>
 internal sealed class TestBalanceResult(IReadOnlyCollection<QueueByQueueType> queues) : IBalanceResult {
+    public TestBalanceResult(QueueByQueueType single) : this(new[] { single }) { }
+
     public IReadOnlyCollection<QueueByQueueType> Queues { get; } = queues;
 
     public bool IsOrderBalancingFinished { get; set; }
