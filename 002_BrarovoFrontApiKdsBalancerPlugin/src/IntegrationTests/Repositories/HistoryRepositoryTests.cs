@@ -126,5 +126,18 @@ public sealed class HistoryRepositoryTests
         result.Should().HaveCount(resultRange.Count());
     }
 
+    [Fact]
+    public void GetTerminalLastOrdersData_MoreOrdersThanCount_ReturnLatest()
+    {
+        var terminalId = TestHelper.Fixture.Create<string>();
+        var start = DateTime.Now;
+        foreach (var i in Enumerable.Range(0, 10))
+            _sut.Add(OrderHistory.Create(Guid.NewGuid(), Guid.NewGuid(), terminalId, default, start.AddMinutes(i)));
+
+        var result = _sut.GetTerminalLastOrdersData(terminalId, 3);
+
+        result.Select(h => h.Date).Should().Equal(start.AddMinutes(9), start.AddMinutes(8), start.AddMinutes(7));
+    }
+
     private readonly IHistoryRepository _sut;
 }

@@ -155,12 +155,13 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories
             var updateOrderItemsRoutingSql = $"\n" +
                                              $"UPDATE \"OrderItemRouting\"\n" +
                                              $"SET NextItemStatus = @NextItemStatus\n" +
-                                             $"WHERE Id = @Id;";
+                                             $"WHERE Id = @Id AND OrderTerminalRoutingId = @OrderTerminalRoutingId;";
 
             var queryParameters = itemsRouting
                 .Select(oir => new
                 {
                     Id = oir.Id.ToString(),
+                    OrderTerminalRoutingId = oir.OrderTerminalRoutingId.ToString(),
                     NextItemStatus = oir.NextItemStatus
                 });
 

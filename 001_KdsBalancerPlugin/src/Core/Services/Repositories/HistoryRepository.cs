@@ -109,6 +109,7 @@ FROM (
     WHERE TerminalCode = @TerminalCode
 ) oh
 WHERE oh.rn = 1
+ORDER BY oh.Date DESC
 LIMIT @OrdersCount;
 ";
 

@@ -91,6 +91,7 @@ WHERE o.Id = @Id;
                 else
                 {
                     UpdateOrderItems(connection, transaction, order);
+                    InsertOrderItems(order, connection, transaction);
                 }
             });
         }
@@ -133,7 +134,7 @@ WHERE o.Id IN @Id;
         {
             string insertOrderItemsSql =
                 @"
-INSERT INTO ""OrderItem"" 
+INSERT OR IGNORE INTO ""OrderItem"" 
 (" + OrderItemQueryHelpers.ColumnNames + @")
 VALUES
 " + string.Join(",\n", order.OrderItems.Select(OrderItemQueryHelpers.GetColumnValues)) + @"

@@ -28,7 +28,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.DbContext
 
             var builder = new SqliteConnectionStringBuilder()
             {
-                DataSource = AppContext.BaseDirectory + @"\" + dbName,
+                DataSource = System.IO.Path.Combine(AppContext.BaseDirectory, dbName),
                 Mode = SqliteOpenMode.ReadWriteCreate,
                 Cache = SqliteCacheMode.Private,
                 ForeignKeys = true,

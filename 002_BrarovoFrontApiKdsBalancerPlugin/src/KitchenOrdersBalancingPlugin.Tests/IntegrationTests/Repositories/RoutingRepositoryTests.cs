@@ -183,6 +183,22 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.Repositorie
                 .WhenTypeIs<DateTime>());
         }
 
+        [Fact]
+        public void UpdateOrderTerminalRouting_SameItemOnTwoTerminals_UpdatesOnlyGivenTerminal()
+        {
+            var orderId = Guid.NewGuid();
+            var first = CreateOrderTerminalRoutingWithItems(orderId);
+            var second = CreateOrderTerminalRoutingWithNoItems(orderId);
+            second.AddItemRouting(OrderItemRouting.Create(first.ItemRouting[0].Id, second.Id, first.ItemRouting[0].NextItemStatus));
+            _sut.AddMany(new[] { first, second });
+
+            first.ItemRouting[0].UpdateStatus(null);
+            _sut.Update(new[] { first });
+
+            _sut.GetWithItemsRouting(orderId).Single(r => r.Id == second.Id).ItemRouting.Single().NextItemStatus
+                .Should().Be(second.ItemRouting[0].NextItemStatus);
+        }
+
         private static OrderTerminalRouting CreateOrderTerminalRoutingWithItems(Guid? orderId = null)
         {
             var expected = OrderTerminalRouting.Create(

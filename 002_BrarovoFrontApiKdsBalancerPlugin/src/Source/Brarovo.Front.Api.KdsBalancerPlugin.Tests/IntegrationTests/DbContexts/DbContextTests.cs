@@ -39,13 +39,13 @@ public sealed class DbContextTests : IAsyncLifetime
         var tablesExistsSql = @$"SELECT EXISTS (
     SELECT name
     FROM sqlite_master
-    WHERE type='table' AND name IN (""{nameof(OrderTerminalRouting)}"",
-                                    ""{nameof(OrderItemRouting)}"",
-                                    ""{nameof(Order)}"",
-                                    ""{nameof(OrderHistory)}"",
-                                    ""{nameof(OrderItem)}"",
-                                    ""{nameof(OrderItemHistory)}"",
-                                    ""{nameof(OrderItemSlip)}"")
+    WHERE type='table' AND name IN ('{nameof(OrderTerminalRouting)}',
+                                    '{nameof(OrderItemRouting)}',
+                                    '{nameof(Order)}',
+                                    '{nameof(OrderHistory)}',
+                                    '{nameof(OrderItem)}',
+                                    '{nameof(OrderItemHistory)}',
+                                    '{nameof(OrderItemSlip)}')
 );";
 
         // act

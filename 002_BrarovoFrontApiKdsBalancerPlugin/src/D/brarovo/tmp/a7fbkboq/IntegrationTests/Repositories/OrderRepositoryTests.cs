@@ -87,7 +87,7 @@ public sealed class OrderRepositoryTests
         var orderData = CreateOrderDataWithItems();
         // Act
         _sut.Add(orderData);
-        orderData.UpdateState(Models.Enums.KitchenOrderState.Ready);
+        orderData.UpdateState(Models.Enums.KitchenOrderState.ReadyForCooking);
         orderData.SetSkipCarStatus(false);
         var orderItemData = orderData.OrderItems.First();
         orderItemData.UpdateStatus(Data.Kitchen.KitchenOrderItemProcessingStatus.Served);
@@ -100,10 +100,20 @@ public sealed class OrderRepositoryTests
     }
 
     [Fact]
+    public void UpdateOrderData_ItemAdded_ItemSaved()
+    {
+        var orderData = CreateOrderDataWithItems();
+        _sut.Add(orderData);
+        orderData.AddItem(Models.Entities.OrderItem.Create(Guid.NewGuid(), orderData.Id, Guid.NewGuid(), 1, "Chef's", default, false, false));
+        _sut.Update(orderData);
+        _sut.GetOrderWithItems(orderData.Id).OrderItems.Should().HaveCount(4);
+    }
+
+    [Fact]
     public void GetOrdersData_OrderHasDefaultState_ShouldReturnCorrectState()
     {
         // Arrange
-        var expectedState = Models.Enums.KitchenOrderState.NoStatus;
+        var expectedState = Models.Enums.KitchenOrderState.Queued;
         var order = CreateOrderDataWithItems();
         order.UpdateState(expectedState);
         _sut.Add(order);
@@ -174,8 +184,8 @@ public sealed class OrderRepositoryTests
             TestHelper.Fixture.Create<decimal>(),
             TestHelper.Fixture.Create<string>(),
             TestHelper.Fixture.Create<Data.Kitchen.KitchenOrderItemProcessingStatus>(),
-            isServiced: false,
-            isNeedToCheckNextApplicableCookingDevices: false
+            isDeleted: false,
+            isSeparate: false
         ));
 
         foreach (var orderItem in orderItems)
