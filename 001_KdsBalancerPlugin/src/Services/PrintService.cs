@@ -327,7 +327,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
                 return null;
             }
 
-            return queueGroup.Queues.FirstOrDefault(a => a.Code == queueInfo.QueueGroupCode)?.Name;
+            return queueGroup.Queues.FirstOrDefault(a => a.Code == queueInfo.Queue.Code)?.Name;
         }
 
         private object GetPrinterLock(Guid printerId)

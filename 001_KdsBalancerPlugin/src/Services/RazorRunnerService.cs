@@ -42,7 +42,8 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
         {
             var modelType = model?.GetType();
 
-            return _engine.Run(
+            return Engine.RunCompile(
+                template,
                 template,
                 modelType: modelType?.Namespace != null ? modelType : null,
                 model: model);
@@ -50,7 +51,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 
         public void Compile(string template, string key, Type modelType)
         {
-            _engine.Compile(template, key, modelType);
+            Engine.Compile(template, key, modelType);
         }
     }
 }

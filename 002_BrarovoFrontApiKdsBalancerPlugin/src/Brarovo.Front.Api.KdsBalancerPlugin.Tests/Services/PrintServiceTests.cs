@@ -31,6 +31,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using Queue = Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Queue;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
 {
@@ -231,7 +232,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             var section1Id = Guid.NewGuid();
             var sectionInTerminal = Create_Section(section1Id); // Создаем ресторанную секцию
             var terminal =
-                Create_Terminal(PrintingStatus.SpecGrill,
+                Create_Terminal(PrintingStatus.SpecialGril,
                     code: TerminalCode); // Создаем терминал с печатью в Spec Grill
             var terminals = new List<Terminal> { terminal };
             var queueCode = terminal.OrdersPredicate.ShowQueueCodes.FirstOrDefault();
@@ -274,7 +275,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             var sectionInTerminal = Create_Section(section1Id); // Создаем ресторанную секцию
             var modifiersAmount = 3;
             var terminal =
-                Create_Terminal(PrintingStatus.SpecGrill, section1Id,
+                Create_Terminal(PrintingStatus.SpecialGril, section1Id,
                     code: TerminalCode); // Создаем терминал с печатью в Spec Grill
             var terminals = new List<Terminal> { terminal };
             var queueCode = terminal.OrdersPredicate.ShowQueueCodes.FirstOrDefault();
@@ -325,7 +326,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             var modifiersAmount = 3;
             var itemId = Guid.NewGuid();
             var terminal =
-                Create_Terminal(PrintingStatus.SpecGrill, section1Id,
+                Create_Terminal(PrintingStatus.SpecialGril, section1Id,
                     code: TerminalCode); // Создаем терминал с печатью в Spec Grill
             var terminals = new List<Terminal> { terminal };
             var queueCode = terminal.OrdersPredicate.ShowQueueCodes.FirstOrDefault();
@@ -402,20 +403,20 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 });
 
         private QueueContext Create_QueueContext(int queueCode) =>
-            new QueueContext(queueByQueueTypes: new List<QueueByQueueType>()
+            new QueueContext(queuesByQueueTypes: new List<QueueByQueueType>()
             {
                 new QueueByQueueType(string.Empty, new QueueData(new Queue {Code = queueCode}, queueCode), queueCode)
             });
 
         private OrderContext Create_OrderContext(IKitchenOrder kitchenOrder) =>
             new OrderContext(kitchenOrder.BaseOrderId, kitchenOrder.Id, 0, OrderStatus.New,
-                KitchenOrderState.CookingStarted, string.Empty);
+                KitchenOrderState.Cooking, string.Empty, false, false, null, null, default, null, null);
 
         private EventContext Create_EventContext(IKitchenOrder kitchenOrder) =>
             new EventContext(Guid.NewGuid(), kitchenOrder);
 
         private BumpContext Create_BumpContext(Guid orderId, string terminalCode) =>
-            new BumpContext(orderId: orderId, terminalCode: terminalCode);
+            new BumpContext(orderId: orderId, false, terminalCode: terminalCode);
 
         private KdsConfigResponse Create_KdsConfigResponse(List<Terminal> terminals,
             List<QueueGroup> queueGroups = null) =>
