@@ -33,6 +33,25 @@ public sealed class BumpServiceTests
     private readonly PluginConfiguration _settings;
     private readonly BumpService _sut;
 
+    public BumpServiceTests()
+    {
+        _sut = new BumpService(_loggerMock.Object, _pluginContextServiceMock.Object, _eventQueueManagerMock.Object, _terminalRouterMock.Object);
+    }
+
+    [Fact]
+    public void ProcessRequest_JsonRequestCouldBeBumped_EnqueuesBumpEvent()
+    {
+        var kitchenOrder = ModelsHelper.CreateKitchenOrder();
+        SetupPluginContext(kitchenOrder);
+        var request = CreateBumpRequest();
+        _terminalRouterMock.Setup(r => r.CouldBeBumped(request.OrderId, request.TerminalCode, false)).Returns(true);
+
+        _sut.ProcessRequest((Newtonsoft.Json.JsonConvert.SerializeObject(request), "plugin", 1, Guid.Empty));
+
+        _eventQueueManagerMock.Verify(q => q.Enqueue(It.Is<(EventContext, BumpContext)>(e =>
+            e.Item1.KitchenOrder == kitchenOrder && e.Item2.OrderId == request.OrderId && e.Item2.TerminalCode == request.TerminalCode)), Times.Once);
+    }
+
     private void SetupPluginContext(IKitchenOrder kitchenOrder)
     {
         _pluginContextServiceMock.Setup(s => s.TryGetKitchenOrderById(It.IsAny<Guid>()))

@@ -759,6 +759,24 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             eventContext2.AbortProcessing.Should().BeFalse();
         }
 
+        [Fact]
+        public void FilterOrder_BumpOfSameRevision_PassProcessing()
+        {
+            OrderMock order = CreateOrderMock();
+            order.Status = OrderStatus.New;
+            KitchenOrderMock kitchenOrder = CreateKitchenOrder(order, CreateOrderItemMock(order.Id));
+            Order orderData = CreateOrderData();
+            orderData.UpdateOrderStatus(OrderStatus.New);
+            SetupOrderDataExtractor(orderData);
+            SetupPluginContext(order, kitchenOrder);
+            _sut.FilterOrder(new EventContext(Guid.NewGuid(), kitchenOrder), null);
+
+            EventContext eventContext = new EventContext(Guid.NewGuid(), kitchenOrder);
+            _sut.FilterOrder(eventContext, new BumpContext(kitchenOrder.Id, false, "KDS1"));
+
+            eventContext.AbortProcessing.Should().BeFalse();
+        }
+
         #region Helpers
 
         private void SetupOrderDataExtractor(Order orderData)

@@ -54,17 +54,17 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             ICounterMetric counter = CreateCounter(42);
 
             _loggerMock
-                .Setup(l => l.Info(It.IsAny<string>()))
+                .Setup(l => l.Information(It.IsAny<string>()))
                 .Callback<string>(json => { 
                     cts.Cancel();
                 });
 
             // Act
-            await Call_ExecuteAsync(_sut, cts);
+            await Call_ExecuteAsync(new MetricPublisher(_loggerMock.Object, [counter]), cts);
 
             // Assert
-            _loggerMock.Verify(l => l.Info(It.IsAny<string>()), Times.AtLeastOnce);
-            _loggerMock.Verify(l => l.Info(It.Is<string>(j => j.Contains("\"Value\":42"))), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.IsAny<string>()), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.Is<string>(j => j.Contains("\"Value\":42"))), Times.AtLeastOnce);
         }
 
         [Fact]
@@ -75,17 +75,17 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             IGaugeMetric gauge = CreateGauge(3.14);
 
             _loggerMock
-                .Setup(l => l.Info(It.IsAny<string>()))
+                .Setup(l => l.Information(It.IsAny<string>()))
                 .Callback<string>(json => { 
                     cts.Cancel();
                 });
 
             // Act
-            await Call_ExecuteAsync(_sut, cts);
+            await Call_ExecuteAsync(new MetricPublisher(_loggerMock.Object, [gauge]), cts);
 
             // Assert
-            _loggerMock.Verify(l => l.Info(It.IsAny<string>()), Times.AtLeastOnce);
-            _loggerMock.Verify(l => l.Info(It.Is<string>(j => j.Contains("\"Value\":3.14"))), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.IsAny<string>()), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.Is<string>(j => j.Contains("\"Value\":3.14"))), Times.AtLeastOnce);
         }
 
         [Fact]
@@ -96,17 +96,17 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             IPerformanceCounterMetric performanceCounter = CreatePerformanceCounter(75.5f);
 
             _loggerMock
-                .Setup(l => l.Info(It.IsAny<string>()))
+                .Setup(l => l.Information(It.IsAny<string>()))
                 .Callback<string>(json => { 
                     cts.Cancel();
                 });
 
             // Act
-            await Call_ExecuteAsync(_sut, cts);
+            await Call_ExecuteAsync(new MetricPublisher(_loggerMock.Object, [performanceCounter]), cts);
 
             // Assert
-            _loggerMock.Verify(l => l.Info(It.IsAny<string>()), Times.AtLeastOnce);
-            _loggerMock.Verify(l => l.Info(It.Is<string>(j => j.Contains("\"Value\":75.5"))), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.IsAny<string>()), Times.AtLeastOnce);
+            _loggerMock.Verify(l => l.Information(It.Is<string>(j => j.Contains("\"Value\":75.5"))), Times.AtLeastOnce);
         }
 
         private ICounterMetric CreateCounter(long value)

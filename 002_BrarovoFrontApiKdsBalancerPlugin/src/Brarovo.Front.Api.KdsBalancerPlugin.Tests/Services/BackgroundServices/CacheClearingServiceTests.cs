@@ -202,7 +202,7 @@ public sealed class CacheClearingServiceTests
         return new PluginSettings(
             SpecimenFactory.Create<string>(TestHelper.Fixture),
             SpecimenFactory.Create<BalancingMode>(TestHelper.Fixture),
-            BalancingParameters: Array.Empty<BalancingParameters>(),
+            balancingParameters: Array.Empty<BalancingParameters>(),
             SpecimenFactory.Create<string>(TestHelper.Fixture),
             SpecimenFactory.Create<string>(TestHelper.Fixture),
             SpecimenFactory.Create<int>(TestHelper.Fixture),

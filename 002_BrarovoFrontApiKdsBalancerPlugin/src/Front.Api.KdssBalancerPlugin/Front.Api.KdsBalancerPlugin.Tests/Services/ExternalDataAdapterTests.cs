@@ -77,10 +77,10 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 TestHelper.Fixture.Create<Guid>(),
                 TestHelper.Fixture.Create<int>(),
                 OrderStatus.New,
-                KitchenOrderState.New,
+                KitchenOrderState.Queued,
                 TestHelper.Fixture.Create<string>(),
-                paid: true,
-                cancelled: false,
+                true,
+                skipCar: false,
                 Array.Empty<Guid>(),
                 TestHelper.Fixture.Create<Guid>(),
                 KitchenOrderProcessingStatus.Idle,
@@ -88,7 +88,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                     CreateDefaulOrderItem(itemsIds[0]),
                     CreateDefaulOrderItem(itemsIds[1])
                 ],
-                deletedItems: new List<DeletedKitchenItem>(2)
+                savedDeletedItems: new List<DeletedKitchenItem>(2)
                 {
                     new DeletedKitchenItem(TestHelper.Fixture.Create<Guid>(), TestHelper.Fixture.Create<KitchenOrderItemProcessingStatus>()),
                     new DeletedKitchenItem(TestHelper.Fixture.Create<Guid>(), TestHelper.Fixture.Create<KitchenOrderItemProcessingStatus>())

@@ -21,6 +21,7 @@ using Xunit;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
 {
+    [Collection(FrontApi.FrontApiCollection.Name)]
     public sealed class PluginContextServiceTests
     {
         private readonly IFixture _fixture;

@@ -1,5 +1,8 @@
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Metrics.Contracts;
 
-public interface IManagedCounterMetric : IMetric
+public interface IManagedCounterMetric : ICounterMetric
 {
+    void Increment();
+
+    void Decrement();
 }

@@ -109,4 +109,19 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
         _sut.IsQueueRemoved(orderId)
             .Should().BeTrue();
     }
+
+    [Fact]
+    public async Task StageThrows_LogsAndFaultsEventCompleted()
+    {
+        var eventContext = CreateEventContext(ModelsHelper.CreateKitchenOrder());
+        SetupServices(eventContext);
+        var exception = new Exception("stage failed");
+        _balancerMock.Setup(b => b.Balance(It.IsAny<EventContext>(), It.IsAny<BumpContext>(), It.IsAny<OrderContext>()))
+            .Throws(exception);
+
+        _sut.Enqueue((eventContext, null));
+
+        await Assert.ThrowsAsync<Exception>(() => eventContext.EventCompleted.Task.WaitAsync(TimeSpan.FromSeconds(2)));
+        _loggerMock.Verify(l => l.Error(exception, It.Is<string>(s => s.Contains("PipelineManager:"))), Times.Once);
+    }
 }
