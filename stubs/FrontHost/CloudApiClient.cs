@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
 using Brarovo.Front.Api;
 using Brarovo.Front.Api.CloudApi.Client;
 
@@ -14,7 +16,7 @@ namespace Brarovo.Front.Host
     /// from kds-config.json in the data folder (copied there from beside the program on first start) and records
     /// terminal status changes in that file.
     /// </summary>
-    public sealed class CloudApiClient : ICloudApiClient
+    public sealed class CloudApiClient : ICloudApiClient, ICloudServiceFactory, ICloudServiceClient, ICloudContext
     {
         public const string ConfigRoute = "/api/internal/kor/config";
         public const string SetTerminalStatusRoute = "/api/internal/kor/terminal/set-status";
@@ -34,6 +36,16 @@ namespace Brarovo.Front.Host
             {
                 File.Copy(Path.Combine(AppContext.BaseDirectory, ConfigFileName), configPath);
             }
+        }
+
+        /// <summary>Front is connected to the cloud while the stand-in runs.</summary>
+        public bool IsConnected => true;
+
+        public ICloudServiceClient CreateClient() => this;
+
+        public Task<string> GetAsync(string route, CancellationToken cancellationToken)
+        {
+            return Task.FromResult(CallWeb<object, string>(route, null, null, json => json));
         }
 
         public TResponse CallWeb<TRequest, TResponse>(string route, TRequest request, CallSettings callSettings, Func<string, TResponse> deserialize)

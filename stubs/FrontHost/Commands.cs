@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Brarovo.Front.Api;
 using Brarovo.Front.Api.Data.Kitchen;
@@ -186,7 +187,10 @@ namespace Brarovo.Front.Host
             Console.WriteLine($"  paid {sum.ToString(CultureInfo.InvariantCulture)} by {type.Name}");
         }
 
-        /// <summary>Calls a registered external operation as a KDS terminal does, through Front's IOperationService.</summary>
+        /// <summary>
+        /// Calls a registered external operation as a KDS terminal does, through Front's IOperationService;
+        /// $N in the request stands for the id of order N's kitchen order.
+        /// </summary>
         private void Call(string[] words)
         {
             var operationName = Word(words, 1);
@@ -199,7 +203,8 @@ namespace Brarovo.Front.Host
             }
 
             var answer = PluginContext.Operations.CallExternalOperation<string, string>(FrontOperations.PluginModuleId,
-                operation.ServiceName, operationName, words.Length > 2 ? words[2] : string.Empty, null, null, null);
+                operation.ServiceName, operationName, Regex.Replace(words.Length > 2 ? words[2] : string.Empty, @"\$(\d+)",
+                    m => FindKitchenOrder(store.TryGetOrderByNumber(int.Parse(m.Groups[1].Value))).Id.ToString()), null, null, null);
             Console.WriteLine($"  answer: {answer}");
         }
 

@@ -152,7 +152,7 @@ namespace Brarovo.Front.Host
 
         public void AddOrUpdateKitchenOrderExternalData(Guid kitchenOrderId, string key, ExternalDataItem externalDataItem)
         {
-            store.ChangeKitchenOrder(kitchenOrderId, k => k.ExternalData[key] = externalDataItem);
+            store.ChangeKitchenOrder(kitchenOrderId, k => k.ExternalData[key] = externalDataItem, notify: false);
         }
 
         public string TryGetKitchenOrderExternalDataByKey(IKitchenOrder order, string key)

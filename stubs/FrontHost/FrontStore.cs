@@ -86,15 +86,23 @@ namespace Brarovo.Front.Host
             }
         }
 
-        public KitchenOrder ChangeKitchenOrder(Guid id, Action<KitchenOrder> change)
+        /// <summary>
+        /// Changes a kitchen order. A change of plug-in data only (notify false) keeps the revision and raises no event:
+        /// the stand-in does not echo a plug-in's own external data back to it.
+        /// </summary>
+        public KitchenOrder ChangeKitchenOrder(Guid id, Action<KitchenOrder> change, bool notify = true)
         {
             lock (sync)
             {
                 var kitchenOrder = (kitchenOrders.GetValueOrDefault(id) ?? throw new InvalidOperationException($"No kitchen order {id}.")).Copy();
                 change(kitchenOrder);
-                kitchenOrder.Revision++;
                 kitchenOrders[id] = kitchenOrder;
-                notifications.RaiseKitchenOrderChanged(kitchenOrder);
+                if (notify)
+                {
+                    kitchenOrder.Revision++;
+                    notifications.RaiseKitchenOrderChanged(kitchenOrder);
+                }
+
                 return kitchenOrder;
             }
         }

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Brarovo.Front.Api;
 using Brarovo.Front.Api.CloudApi.Client;
+using Brarovo.Front.Api.KdsBalancerPlugin;
 using Brarovo.Front.Api.RemotingHelpers;
 
 namespace Brarovo.Front.Host
@@ -33,16 +34,13 @@ namespace Brarovo.Front.Host
             services.Add<INotificationService>(notifications);
             services.Add<IPluginIntegrationService>(new PluginIntegration(dataFolder));
             services.Add<ICloudApiClient>(cloudApiClient);
+            services.Add<ICloudServiceFactory>(cloudApiClient);
+            services.Add<ICloudContext>(cloudApiClient);
             PluginContext.Initialize(services, () => shutdownRequested = true, log);
             Console.WriteLine($"Front stand-in: data folder {dataFolder}, cloud configuration {Path.Combine(dataFolder, CloudApiClient.ConfigFileName)}");
 
-            // ==== THE PLUG-IN'S ENTRY CLASS ====
-            // Front creates it here, after PluginContext.Initialize, and disposes it on quit. Until 001 builds the
-            // host runs without it. Then reference 001 in FrontHost.csproj and write e.g.
-            //     IDisposable plugin = new KdsBalancerPluginEntry(cloudApiClient);
-            // (cloudApiClient is also served by PluginContext.Services as ICloudApiClient).
-            IDisposable plugin = null;
-            // ==== END OF THE PLUG-IN'S ENTRY CLASS ====
+            // Front creates the plug-in's entry class here, after PluginContext.Initialize, and disposes it on quit.
+            IDisposable plugin = new Plugin();
 
             var commands = new Commands(store, operations, world);
             string line;

@@ -21,9 +21,9 @@ public sealed class Settings
     /// </summary>
     public StringCollection BalancingParameters { get; set; } = new();
 
-    public string SpecialGrillTemplate { get; set; } = "Templates/SpecialGrillTemplate.cshtml";
+    public string SpecialGrillTemplate { get; set; } = "SpecGrillTemplate.cshtml";
 
-    public string PickListTemplate { get; set; } = "Templates/PickListTemplate.cshtml";
+    public string PickListTemplate { get; set; } = "PickListTemplate.cshtml";
 
     public int ClearTimeoutSec { get; set; } = 1800;
 
