@@ -51,7 +51,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents
             var pluginConfig = GetService<PluginConfiguration>();
 
             var terminalId = Guid.Parse("bbbef4dc-5a02-7ea3-81d3-826f4e8bb3e0");
-            var order = IntegrationDataGenerator.Order1(terminalId: terminalId);
+            var order = IntegrationDataGenerator.Order1();
             var kitchenOrder = IntegrationDataGenerator.KitchenOrder2(order);
 
             var pluginContextMock = GetService<Mocks.PluginContextServiceMock>();
@@ -95,7 +95,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents
             var pluginConfig = GetService<PluginConfiguration>();
 
             var terminalId = Guid.Parse("bbbef4dc-5a02-7ea3-81d3-826f4e8bb3e0");
-            var order = IntegrationDataGenerator.Order1(terminalId: terminalId);
+            var order = IntegrationDataGenerator.Order1();
             var kitchenOrder = IntegrationDataGenerator.KitchenOrder2(order);
 
             var pluginContextMock = GetService<Mocks.PluginContextServiceMock>();

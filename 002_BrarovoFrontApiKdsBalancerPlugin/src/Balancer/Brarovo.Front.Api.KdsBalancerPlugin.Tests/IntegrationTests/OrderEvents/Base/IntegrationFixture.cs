@@ -42,19 +42,19 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents
         private static PluginSettings CreateSettings()
         {
             return new PluginSettings(
-                pageTitle: TestHelper.Fixture.Create<string>(),
-                balancingMode: TestHelper.Fixture.Create<BalancingMode>(),
-                balancingParameters: TestHelper.Fixture.CreateMany<BalancingParameters>().ToList(),
-                infoTerminalCodes: TestHelper.Fixture.Create<string>(),
-                notificationSoundSource: TestHelper.Fixture.Create<string>(),
-                pageRefreshPeriod: TestHelper.Fixture.Create<int>(),
-                isDynamicOrderListVisible: TestHelper.Fixture.Create<bool>(),
-                compilePrintTemplates: TestHelper.Fixture.Create<bool>(),
-                readyOrdersShowTimeLimitInMinutes: TestHelper.Fixture.Create<int>(),
-                readyCookingTime: TestHelper.Fixture.Create<bool>(),
-                logLevel: TestHelper.Fixture.Create<LogLevel>(),
-                historyClearingDepth: 24,
-                cacheClearingSettings: new CacheClearingSettings(0, 0)
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<BalancingMode>(),
+                TestHelper.Fixture.CreateMany<BalancingParameters>().ToList(),
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<string>(),
+                TestHelper.Fixture.Create<int>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<int>(),
+                TestHelper.Fixture.Create<bool>(),
+                TestHelper.Fixture.Create<LogLevel>(),
+                24,
+                new CacheClearingSettings(0, 0)
             );
         }
     }
