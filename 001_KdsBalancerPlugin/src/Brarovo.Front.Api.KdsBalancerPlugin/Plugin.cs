@@ -173,7 +173,7 @@ public sealed class Plugin : IDisposable
     /// <summary>
     /// Даёт шаблонам печати сборки плагина и SDK и, если так задано в настройках, компилирует их заранее.
     /// </summary>
-    internal static void PreparePrintTemplates(IServiceProvider services, PluginSettings settings)
+    private static void PreparePrintTemplates(IServiceProvider services, PluginSettings settings)
     {
         services.GetRequiredService<IRazorRunnerService>().UpdateRazorAssemblyReference(
             typeof(Plugin).Assembly.ManifestModule.Name, new[] { typeof(PluginContext).Assembly.ManifestModule.Name });
