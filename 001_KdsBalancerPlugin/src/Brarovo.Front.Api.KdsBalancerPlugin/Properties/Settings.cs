@@ -1,51 +1,80 @@
 using System.Collections.Specialized;
+using System.Configuration;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Properties;
 
 /// <summary>
-/// Локальные настройки плагина со значениями по умолчанию.
+/// Локальные настройки плагина: читаются из его файла конфигурации (.dll.config), по умолчанию - значения атрибутов.
 /// </summary>
-public sealed class Settings
+public sealed class Settings : ApplicationSettingsBase
 {
-    public static Settings Default { get; } = new();
+    public static Settings Default { get; } = (Settings)Synchronized(new Settings());
 
-    public string PluginName { get; set; } = "Brarovo.Front.Api.KdsBalancerPlugin";
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("Brarovo.Front.Api.KdsBalancerPlugin")]
+    public string PluginName => (string)this["PluginName"];
 
     /// <summary>
     /// Режим балансировки: имя члена <see cref="Models.Enums.BalancingMode"/>.
     /// </summary>
-    public string BalancingMode { get; set; } = "MinByOrderAmount";
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("MinByOrderAmount")]
+    public string BalancingMode => (string)this["BalancingMode"];
 
     /// <summary>
     /// Параметры балансировки, строки вида "очередь|КОД1,КОД2".
     /// </summary>
-    public StringCollection BalancingParameters { get; set; } = new();
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("<?xml version=\"1.0\" encoding=\"utf-16\"?>\r\n<ArrayOfString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" />")]
+    public StringCollection BalancingParameters => (StringCollection)this["BalancingParameters"];
 
-    public string SpecialGrillTemplate { get; set; } = "SpecGrillTemplate.cshtml";
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("SpecGrillTemplate.cshtml")]
+    public string SpecialGrillTemplate => (string)this["SpecialGrillTemplate"];
 
-    public string PickListTemplate { get; set; } = "PickListTemplate.cshtml";
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("PickListTemplate.cshtml")]
+    public string PickListTemplate => (string)this["PickListTemplate"];
 
-    public int ClearTimeoutSec { get; set; } = 1800;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("1800")]
+    public int ClearTimeoutSec => (int)this["ClearTimeoutSec"];
 
-    public bool UseReceiptTemplate { get; set; }
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("False")]
+    public bool UseReceiptTemplate => (bool)this["UseReceiptTemplate"];
 
-    public bool CompilePrintTemplates { get; set; } = true;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("True")]
+    public bool CompilePrintTemplates => (bool)this["CompilePrintTemplates"];
 
-    public int ConfigurationUpdatePeriodSec { get; set; } = 60;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("60")]
+    public int ConfigurationUpdatePeriodSec => (int)this["ConfigurationUpdatePeriodSec"];
 
-    public bool IsEnabled { get; set; } = true;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("True")]
+    public bool IsEnabled => (bool)this["IsEnabled"];
 
     /// <summary>
     /// Уровень журналирования: имя члена <see cref="Microsoft.Extensions.Logging.LogLevel"/>.
     /// </summary>
-    public string LogLevel { get; set; } = "Information";
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("Information")]
+    public string LogLevel => (string)this["LogLevel"];
 
     /// <summary>
     /// Глубина хранения истории в часах.
     /// </summary>
-    public int HistoryClearingDepth { get; set; } = 24;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("24")]
+    public int HistoryClearingDepth => (int)this["HistoryClearingDepth"];
 
-    public int CacheClearingHour { get; set; } = 4;
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("4")]
+    public int CacheClearingHour => (int)this["CacheClearingHour"];
 
-    public int CacheClearingMinute { get; set; }
+    [ApplicationScopedSetting]
+    [DefaultSettingValue("0")]
+    public int CacheClearingMinute => (int)this["CacheClearingMinute"];
 }
