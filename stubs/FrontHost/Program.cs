@@ -39,6 +39,8 @@ namespace Brarovo.Front.Host
             PluginContext.Initialize(services, () => shutdownRequested = true, log);
             Console.WriteLine($"Front stand-in: data folder {dataFolder}, cloud configuration {Path.Combine(dataFolder, CloudApiClient.ConfigFileName)}");
 
+            // Front gives each plug-in its own configuration file: the .dll.config beside the plug-in's dll.
+            AppContext.SetData("APP_CONFIG_FILE", typeof(Plugin).Assembly.Location + ".config");
             // Front creates the plug-in's entry class here, after PluginContext.Initialize, and disposes it on quit.
             IDisposable plugin = new Plugin();
 
