@@ -18,6 +18,7 @@ namespace Brarovo.Front.Host
             "order <number> [originName] | item <orderNumber> <product> <amount> | "
             + "mod <orderNumber> <itemIndex> <product> <amount> [separate] | "
             + "status <orderNumber> <itemIndex>[.<modifierIndex>] <KitchenOrderItemProcessingStatus> | "
+            + "delete <orderNumber> <itemIndex>[.<modifierIndex>] | "
             + "pay <orderNumber> [paymentType] | close <orderNumber> | call <operationName> <json> | show <orderNumber> | "
             + "notifications | printed | wait <ms> | quit";
 
@@ -50,7 +51,11 @@ namespace Brarovo.Front.Host
                         words.Length > 5 && words[5] == "separate");
                     break;
                 case "status":
-                    ChangeStatus(FindOrder(words), Word(words, 2), Enum.Parse<KitchenOrderItemProcessingStatus>(Word(words, 3), true));
+                    var status = Enum.Parse<KitchenOrderItemProcessingStatus>(Word(words, 3), true);
+                    ChangeItem(FindOrder(words), Word(words, 2), i => i.ProcessingStatus = status, m => m.ProcessingStatus = status);
+                    break;
+                case "delete":
+                    ChangeItem(FindOrder(words), Word(words, 2), i => i.Deleted = true, m => m.Deleted = true);
                     break;
                 case "pay":
                     Pay(FindOrder(words), words.Length > 2 ? words[2] : null);
@@ -146,7 +151,8 @@ namespace Brarovo.Front.Host
             });
         }
 
-        private void ChangeStatus(Order order, string index, KitchenOrderItemProcessingStatus status)
+        private void ChangeItem(Order order, string index, Action<KitchenOrderProductItem> changeItem,
+            Action<KitchenOrderModifierItem> changeModifier)
         {
             var indexes = index.Split('.').Select(int.Parse).ToArray();
             store.ChangeKitchenOrder(FindKitchenOrder(order).Id, k =>
@@ -154,11 +160,11 @@ namespace Brarovo.Front.Host
                 var item = Item(k, indexes[0]);
                 if (indexes.Length == 1)
                 {
-                    item.ProcessingStatus = status;
+                    changeItem(item);
                 }
                 else if (indexes[1] >= 1 && indexes[1] <= item.Modifiers.Count)
                 {
-                    item.Modifiers[indexes[1] - 1].ProcessingStatus = status;
+                    changeModifier(item.Modifiers[indexes[1] - 1]);
                 }
                 else
                 {
@@ -224,7 +230,8 @@ namespace Brarovo.Front.Host
                 {
                     var modifier = item.Modifiers[j];
                     Console.WriteLine($"       {i + 1}.{j + 1} {modifier.Product.Name} x{Text(modifier.Amount)}"
-                                      + $"{(modifier.IsSeparate ? " separate" : "")}: {modifier.ProcessingStatus}");
+                                      + $"{(modifier.IsSeparate ? " separate" : "")}: {modifier.ProcessingStatus}"
+                                      + $"{(modifier.Deleted ? " (deleted)" : "")}");
                 }
             }
 
