@@ -64,14 +64,6 @@ internal abstract class Balancer : IBalancer, IDisposable
         var kitchenOrderId = orderContext.KitchenOrderId;
         var logPrefix = $"[{correlationId}][{nameof(Balancer)}][{kitchenOrderId}]";
         BalanceResultByKitchenOrderIdMap.TryGetValue(kitchenOrderId, out var balanceResult);
-
-        if (OrderIsClosed(orderContext.OrderStatus))
-        {
-            _logger.Information($"{logPrefix} Order is {orderContext.OrderStatus}, release its queues.");
-            ClearClosedOrderBalanceDataInternal(kitchenOrderId, correlationId, balanceResult);
-            return (eventContext, bumpContext, orderContext, CreateQueueContext(balanceResult));
-        }
-
         balanceResult = UpdateOrderBalanceState(orderContext, balanceResult, correlationId);
         var newItems = balanceResult?.GetNewItems(orderContext)
                        ?? orderContext.KitchenItems.Where(item => item.IsVisible).ToArray();
@@ -109,6 +101,16 @@ internal abstract class Balancer : IBalancer, IDisposable
         var queueContext = CreateQueueContext(balanceResult);
         _logger.Information($"{logPrefix} Selected queues: [{string.Join("; ", queueContext.QueuesByQueueTypes)}].");
         return (eventContext, bumpContext, orderContext, queueContext);
+    }
+
+    /// <summary>
+    /// Снимает нагрузку закрытого заказа с очередей, когда его обработка завершена.
+    /// </summary>
+    public void ClearClosedOrderBalanceData(Guid kitchenOrderId, Guid correlationId)
+    {
+        BalanceResultByKitchenOrderIdMap.TryGetValue(kitchenOrderId, out var balanceResult);
+        _logger.Information($"[{correlationId}][{nameof(Balancer)}][{kitchenOrderId}] Order processing is finished, release its queues.");
+        ClearClosedOrderBalanceDataInternal(kitchenOrderId, correlationId, balanceResult);
     }
 
     public void Dispose()

@@ -304,17 +304,26 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
         /// <returns>Обновление в БД требуется?</returns>
         private bool UpdateOrderStatus(Order orderData, IOrder order, bool isPaymentProcessed)
         {
-            var orderStatus = order.Status;
-            if (!orderData.SkipCar && isPaymentProcessed && order.Status != OrderStatus.Deleted)
-            {
-                orderStatus = OrderStatus.Closed;
-            }
+            var orderStatus = GetOrderStatus(orderData, order, isPaymentProcessed);
             if (orderStatus == orderData.OrderStatus)
             {
                 return false;
             }
             orderData.UpdateOrderStatus(orderStatus);
             return true;
+        }
+
+        /// <summary>
+        /// Статус заказа для сохранения: полностью оплаченный заказ без skipCar считается закрытым.
+        /// </summary>
+        internal static OrderStatus GetOrderStatus(Order orderData, IOrder order, bool isPaymentProcessed)
+        {
+            var orderStatus = order.Status;
+            if (!orderData.SkipCar && isPaymentProcessed && order.Status != OrderStatus.Deleted)
+            {
+                orderStatus = OrderStatus.Closed;
+            }
+            return orderStatus;
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ internal sealed class OrderFilter : IOrderFilter, IHasCache
 
         var orderData = _orderDataExtractor.GetOrderData(kitchenOrder);
         if (orderData == null
-            || orderData.OrderStatus != order.Status
+            || orderData.OrderStatus != OrderDataExtractor.GetOrderStatus(orderData, order, order.ProcessedPaymentsSum == order.ResultSum)
             || (order.Status == OrderStatus.Closed && order.ProcessedPaymentsSum == order.ResultSum))
         {
             return true;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Channels;
 using System.Threading.Tasks;
+using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Metrics.Constants;
@@ -182,6 +183,11 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
         if (eventContext.AbortProcessing)
         {
             return false;
+        }
+
+        if (eventContext.IsFinalOrderProcessing && orderContext.OrderStatus == OrderStatus.Closed)
+        {
+            _balancer.ClearClosedOrderBalanceData(orderContext.KitchenOrderId, eventContext.CorrelationId);
         }
 
         (eventContext, bumpContext, orderContext, queueContext, routingContext) =

@@ -777,6 +777,30 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             eventContext.AbortProcessing.Should().BeFalse();
         }
 
+        [Fact]
+        public void FilterOrder_OpenOrderPaid_PassProcessingUntilSavedAsClosed()
+        {
+            OrderMock order = CreateOrderMock();
+            order.Status = OrderStatus.New;
+            KitchenOrderMock kitchenOrder = CreateKitchenOrder(order, CreateOrderItemMock(order.Id));
+            Order orderData = Order.Create(kitchenOrder.Id, kitchenOrder.Number, OrderStatus.New, KitchenOrderState.Queued, false);
+            orderData.AddItem(OrderItem.Create(kitchenOrder.Items[0].Id, order.Id, Guid.NewGuid(), 1, "item",
+                KitchenOrderItemProcessingStatus.Idle, false, false));
+            SetupOrderDataExtractor(orderData);
+            SetupPluginContext(order, kitchenOrder);
+            _sut.FilterOrder(new EventContext(Guid.NewGuid(), kitchenOrder), null);
+
+            order.ProcessedPaymentsSum = order.ResultSum;
+            EventContext paymentEvent = new EventContext(Guid.NewGuid(), kitchenOrder);
+            _sut.FilterOrder(paymentEvent, null);
+            orderData.UpdateOrderStatus(OrderStatus.Closed);
+            EventContext laterEvent = new EventContext(Guid.NewGuid(), kitchenOrder);
+            _sut.FilterOrder(laterEvent, null);
+
+            paymentEvent.AbortProcessing.Should().BeFalse();
+            laterEvent.AbortProcessing.Should().BeTrue();
+        }
+
         #region Helpers
 
         private void SetupOrderDataExtractor(Order orderData)

@@ -1,3 +1,4 @@
+using System;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
@@ -6,4 +7,6 @@ public interface IBalancer
 {
     (EventContext, BumpContext, OrderContext, QueueContext) Balance(
         EventContext eventContext, BumpContext bumpContext, OrderContext orderContext);
+
+    void ClearClosedOrderBalanceData(Guid kitchenOrderId, Guid correlationId);
 }

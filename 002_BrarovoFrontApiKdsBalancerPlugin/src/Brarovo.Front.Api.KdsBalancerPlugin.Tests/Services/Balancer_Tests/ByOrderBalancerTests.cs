@@ -158,6 +158,27 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
             }
         }
 
+        [Fact]
+        public void BalanceExistingKitchenOrder_OrderClosed_KeepsLoadsUntilClearedFromOutside()
+        {
+            _sut.Balance(_eventContext, _bumpContext, _orderContext);
+            var closedContext = new OrderContext(_orderContext.OrderId, _orderContext.KitchenOrderId,
+                _orderContext.OrderNumber, OrderStatus.Closed, _orderContext.State, _orderContext.SourceName,
+                _orderContext.IsPaymentProcessed, _orderContext.SkipCar, _orderContext.PaymentTypeIds,
+                _orderContext.OrderTypeId, _orderContext.KitchenProcessingStatus, _orderContext.KitchenItems,
+                _orderContext.SavedDeletedItems);
+
+            var queueContext = _sut.Balance(_eventContext, _bumpContext, closedContext).Item4;
+
+            queueContext.QueuesByQueueTypes.Should().HaveCount(3, "закрытый заказ сохраняет свои очереди");
+            _sut.Exposed_QueueLoadByQueueCodeMap[_q1.Code].Should().Be(1);
+
+            _sut.ClearClosedOrderBalanceData(_orderContext.KitchenOrderId, _eventContext.CorrelationId);
+
+            _sut.Exposed_QueueLoadByQueueCodeMap.Values.Should().AllBeEquivalentTo(0);
+            _sut.Exposed_BalanceResultByKitchenOrderIdMap.Should().NotContainKey(_orderContext.KitchenOrderId);
+        }
+
         [Fact(Skip = "Теперь, когда все итемы приготовлены, нагрузка не уменьшается и кеш не чистится")]
         public void BalanceExistingKitchenOrder_AllItemsFinished_DecrementsAllLoadsAndClearsCache()
         {
