@@ -1,3 +1,5 @@
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Brarovo.Front.Api.Data.Organization;
 using Brarovo.Front.Api.RemotingHelpers;
 using FluentAssertions;
@@ -26,6 +28,27 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.FrontApi
             var answer = facade.CallExternalOperation<string, string>(7, "kds", "status", "ping", null, null, null);
 
             answer.Should().Be("ping from T1/7");
+        }
+
+        [Fact]
+        public void RegisteredExternalOperation_RequestOfAnotherType_IsNotRebuiltWithoutBinder()
+        {
+            RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> registered = null;
+            var host = new Mock<IOperationServiceInternal>();
+            host.Setup(h => h.RegisterExternalOperation("kds", "status",
+                    It.IsAny<RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]>>()))
+                .Callback((string _, string _, RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> f) => registered = f)
+                .Returns(Mock.Of<IDisposable>());
+            IOperationService facade = new OperationServiceFacade(host.Object);
+            var called = false;
+            facade.RegisterExternalOperation<string, string>("kds", "status", call => { called = true; return call.request; }, null, null);
+            using var request = new MemoryStream();
+            new BinaryFormatter().Serialize(request, new Version(1, 2));
+
+            var call = () => registered.Invoke((request.ToArray(), "T1", 7, Guid.Empty));
+
+            call.Should().Throw<SerializationException>();
+            called.Should().BeFalse();
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Brarovo.Front.Api
 			var callbackWrapper = new RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]>(
 				(args) =>
 				{
-					var serializer = new BinaryFormatter(surrogateSelector, new StreamingContext(StreamingContextStates.CrossProcess)) { Binder = binder };
+					var serializer = new BinaryFormatter(surrogateSelector, new StreamingContext(StreamingContextStates.CrossProcess)) { Binder = binder ?? new ExpectedTypeBinder(typeof(TRequest)) };
 					TRequest request = default(TRequest);
 					if (args.request.Length != 0)
 					{
@@ -87,7 +87,7 @@ namespace Brarovo.Front.Api
 			[NotNull] string operationName, [CanBeNull] TRequest request, ITerminal terminal,
 			SerializationBinder binder, ISurrogateSelector surrogateSelector)
 		{
-			var serializer = new BinaryFormatter(surrogateSelector, new StreamingContext(StreamingContextStates.CrossProcess)) { Binder = binder };
+			var serializer = new BinaryFormatter(surrogateSelector, new StreamingContext(StreamingContextStates.CrossProcess)) { Binder = binder ?? new ExpectedTypeBinder(typeof(TResponse)) };
 			var rawRequest = Array.Empty<byte>();
 			if (request != null)
 			{
@@ -1894,6 +1894,26 @@ namespace Brarovo.Front.Api
 		/// <returns>Все группы товаров данной группы товаров или null, если группа товаров не найдена</returns>
 		IReadOnlyList<IProductGroup> IOperationService.TryGetChildGroupsByProductGroup(IProductGroup productGroup) =>
 			svc.TryGetChildGroupsByProductGroup(productGroup);
+
+		/// <summary>
+		/// Привязка типов по умолчанию: восстанавливает из потока только ожидаемый тип и отклоняет любой другой
+		/// </summary>
+		private sealed class ExpectedTypeBinder : SerializationBinder
+		{
+			private readonly Type expectedType;
+
+			public ExpectedTypeBinder([NotNull] Type expectedType)
+			{
+				this.expectedType = expectedType;
+			}
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				if (typeName != expectedType.FullName)
+					throw new SerializationException($"Type {typeName} is not expected, only {expectedType.FullName} is.");
+				return expectedType;
+			}
+		}
 
 		/// <summary>
 		/// Помощник для регистрации callback-функций. Регистрирует гарантированное отключение callback-функций в дочерних доменах при освобождении

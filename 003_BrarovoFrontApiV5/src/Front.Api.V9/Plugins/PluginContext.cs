@@ -31,7 +31,7 @@ namespace Brarovo.Front.Api
 		{
 			return new Lazy<TService>(
 				() => services.GetService<TService>(),
-				LazyThreadSafetyMode.None);
+				LazyThreadSafetyMode.ExecutionAndPublication);
 		}
 
 		/// <summary>

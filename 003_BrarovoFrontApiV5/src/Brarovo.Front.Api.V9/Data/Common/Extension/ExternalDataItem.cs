@@ -13,7 +13,7 @@ namespace Brarovo.Front.Api.Data.Common
             if (value == null)
                 throw new ArgumentNullException(nameof(value));
             if (value.Length > 32000)
-                throw new ArgumentOutOfRangeException($"value is too long. Max length is {32000}");
+                throw new ArgumentOutOfRangeException(nameof(value), $"value is too long. Max length is {32000}");
 
             Value = value;
             IsPublic = isPublic;
