@@ -9,7 +9,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Helpers
         {
             using (var md5 = MD5.Create())
             {
-                byte[] inputBytes = Encoding.ASCII.GetBytes(input);
+                byte[] inputBytes = Encoding.UTF8.GetBytes(input);
                 byte[] hashBytes = md5.ComputeHash(inputBytes);
 
                 var sb = new StringBuilder();

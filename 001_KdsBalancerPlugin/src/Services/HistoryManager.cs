@@ -68,7 +68,7 @@ internal sealed class HistoryManager : IHistoryManager, IHasCache
         string logPrefix = GetLogPrefix(eventContext);
         _logger.Information($"{logPrefix} Update order's [{orderContext.OrderId}] change history.");
 
-        DateTime requestDate = DateTime.Now;
+        DateTime requestDate = _timeProvider.GetLocalNow().DateTime;
         bool hasChangedItem = !bumpContext.ItemUpdates.IsNullOrEmpty();
 
         if (bumpContext.NewOrderState.HasValue)

@@ -332,13 +332,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 
         private object GetPrinterLock(Guid printerId)
         {
-            if (!_lockObjectByPrinterId.TryGetValue(printerId, out var lockObject))
-            {
-                lockObject = new object();
-                _lockObjectByPrinterId.TryAdd(printerId, lockObject);
-            }
-
-            return lockObject;
+            return _lockObjectByPrinterId.GetOrAdd(printerId, _ => new object());
         }
 
         private void LogFormatted(string message, string methodName, Guid? correlationId = null, Guid? orderId = null, LogLevel logLevel = LogLevel.Information)

@@ -296,6 +296,14 @@ internal abstract class Balancer : IBalancer, IDisposable
         {
             if (pair.Value.GetSelectedQueuesByQueueType().Any(queue => !queueCodes.Contains(queue.QueueData.Queue.Code)))
             {
+                foreach (var load in pair.Value.GetQueueLoadResult().QueueLoadByCode.Where(load => queueCodes.Contains(load.Key)))
+                {
+                    for (var i = 0; i < load.Value; i++)
+                    {
+                        DecrementQueueLoad(load.Key);
+                    }
+                }
+
                 BalanceResultByKitchenOrderIdMap.TryRemove(pair.Key, out _);
             }
         }

@@ -299,7 +299,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
             }
 
             affectedTerminals.Add(terminal.Code);
-            if (!terminal.ChangeQueueStatus)
+            if (!terminal.ChangeQueueStatus || terminal.OrdersPredicate == null)
             {
                 return;
             }

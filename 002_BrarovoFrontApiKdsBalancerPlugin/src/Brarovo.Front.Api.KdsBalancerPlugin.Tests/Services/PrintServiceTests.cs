@@ -370,6 +370,33 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
                 Times.Never);
         }
 
+        [Fact]
+        public void PrintOrder_ConfigurationRefilledWhilePrinting_PrintsSpecGrillWithQueueNameTakenBefore()
+        {
+            // Arrange
+            var sectionInTerminal = Create_Section(Guid.NewGuid());
+            var terminal = Create_Terminal(PrintingStatus.SpecialGril, sectionInTerminal.Id, code: TerminalCode);
+            var queueCode = terminal.OrdersPredicate.ShowQueueCodes.FirstOrDefault();
+            var configResponse = Create_KdsConfigResponse(new List<Terminal> { terminal }, Create_QueueGroups(queueCode));
+            _configurationManagerMock.Setup(c => c.GetConfiguration()).Returns(PluginConfiguration.CreateFrom(configResponse));
+            var kitchenOrder = Create_KitchenOrder(new List<IKitchenOrderProductItem> { Create_KitchenOrderProductItem(1, Create_Modifiers()) });
+            Setup_Sections(sectionInTerminal);
+            // Пока печать ищет принтер, из облака приходит конфигурация без групп очередей
+            _pluginContextServiceMock.Setup(p => p.TryGetDishPrinter(sectionInTerminal, false))
+                .Callback(() => _configurationManagerMock.Raise(c => c.ConfigurationChanged += null, _configurationManagerMock.Object,
+                    new ConfigurationChangedEventArgs(PluginConfiguration.CreateFrom(Create_KdsConfigResponse(new List<Terminal> { terminal })))))
+                .Returns(Mock.Of<IPrinterQueueRef>());
+            _sut = Create_PrintService();
+
+            // Act
+            _sut.PrintOrder(Create_EventContext(kitchenOrder), null, Create_OrderContext(kitchenOrder),
+                Create_QueueContext(queueCode), Create_TerminalRoutingContext(terminal));
+
+            // Assert
+            _printDocumentGeneratorMock.Verify(g => g.GenerateSpecGrillDocument(kitchenOrder, It.IsAny<IProductTagGroup>(),
+                It.IsAny<IProductTagGroup>(), It.IsAny<string>(), QueueName, It.IsAny<Guid>()), Times.Once);
+        }
+
         #region Private Methods
 
         private List<QueueGroup> Create_QueueGroups(int queueCode) =>

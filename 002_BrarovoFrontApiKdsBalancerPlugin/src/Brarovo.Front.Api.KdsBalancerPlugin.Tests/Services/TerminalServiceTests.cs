@@ -3,6 +3,7 @@ using FluentAssertions;
 using FluentAssertions.Execution;
 using Moq;
 using Newtonsoft.Json;
+using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Models;
 using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Services;
 using Brarovo.Front.Api.KdsBalancerPlugin.Configuration.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto;
@@ -139,6 +140,27 @@ public sealed partial class TerminalServiceTests
             terminalStatusResponse.TerminalMode.Should().Be(terminal.TerminalMode);
             terminalStatusResponse.BumpAllMultiOrders.Should().Be(terminal.BumpAllMultiOrders);
             terminalStatusResponse.ShowTagForDishesInTheCombo.Should().Be(terminal.ShowTagForDishesInTheCombo);
+        }
+    }
+
+    #endregion
+
+    #region ChangeTerminalStatus
+
+    [Fact]
+    public void ChangeTerminalStatus_TerminalSwitchesQueuesButHasNoOrdersPredicate_ChangesItsStatus()
+    {
+        var terminal = ModelsHelper.CreateEmptyTerminal();
+        terminal.ChangeQueueStatus = true;
+        SetupConfigurationManager(PluginConfigurationHelper.Create(terminals: new List<Terminal> { terminal }));
+
+        var response = GetSut().ChangeTerminalStatus(new SetTerminalStatusRequest { TerminalCode = terminal.Code, IsActive = false });
+
+        using (new AssertionScope())
+        {
+            response.Error.Should().BeFalse();
+            response.IsActive.Should().BeFalse();
+            _braratroWebClientMock.Verify(c => c.SetTerminalStatus(It.Is<SetTerminalStatusWebRequest>(r => r.TerminalCode == terminal.Code && !r.Status), null), Times.Once);
         }
     }
 

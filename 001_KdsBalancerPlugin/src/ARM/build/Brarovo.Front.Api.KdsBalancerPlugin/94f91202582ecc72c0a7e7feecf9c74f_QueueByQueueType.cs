@@ -41,7 +41,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer
                 return firstQueueCode == secondQueueCode;
             }
 
-            public int GetHashCode(QueueByQueueType obj) => unchecked((17 * 23 + obj.QueueTypeId.GetHashCode()) * 23 + obj.QueueData.Queue.Id.GetHashCode());
+            public int GetHashCode(QueueByQueueType obj) => unchecked((17 * 23 + StringComparer.OrdinalIgnoreCase.GetHashCode(obj.QueueTypeId)) * 23 + obj.QueueData.Queue.Code.GetHashCode());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer
                 return string.Equals(first.Queue.Id, second.Queue.Id, StringComparison.OrdinalIgnoreCase);
             }
 
-            public int GetHashCode(QueueData obj) => unchecked(17 * 23 + obj.Queue.Id.GetHashCode());
+            public int GetHashCode(QueueData obj) => unchecked(17 * 23 + StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Queue.Id));
         }
     }
 }

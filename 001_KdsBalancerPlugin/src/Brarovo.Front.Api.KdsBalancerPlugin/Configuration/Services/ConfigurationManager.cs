@@ -83,9 +83,9 @@ public sealed class ConfigurationManager : IConfigurationManager, IDisposable
         PluginConfiguration configuration;
         lock (_lock)
         {
-            configuration = _configuration;
-            configuration.QueueGroups = response.Data.QueueGroups;
-            configuration.Terminals = response.Data.Terminals;
+            configuration = PluginConfiguration.CreateFrom(response);
+            configuration.QueueTypes = _configuration.QueueTypes;
+            _configuration = configuration;
             _fileConfigurationService.UpdateConfigurationFile(configuration);
         }
 

@@ -79,6 +79,11 @@ VALUES
 
         public void AddMany(IEnumerable<OrderItemHistory> orderItemChangeRecords)
         {
+            if (!orderItemChangeRecords.Any())
+            {
+                return;
+            }
+
             string insertOrderItemsHistorySql =
                 @"
 INSERT INTO ""OrderItemHistory"" 

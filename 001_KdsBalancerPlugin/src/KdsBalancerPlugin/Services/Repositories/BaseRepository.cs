@@ -38,6 +38,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories
                     {
                         transaction.Rollback();
                         _logger.Error(e, "Database error when trying to update or add a record. " + e.Message);
+                        throw;
                     }
                 }
             }
@@ -57,7 +58,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories
                 catch (Exception e)
                 {
                     _logger.Error(e, "Database error when trying to get a record. " + e.Message);
-                    return default(TData);
+                    throw;
                 }
             }
         }

@@ -38,9 +38,15 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.BalanceResult
 
                 if (group == null)
                 {
-                    KitchenOrderItemGroups.Add(new KitchenOrderItemGroupsByOrderBalanceInfo(anotherGroup.QueueTypeId,
+                    group = new KitchenOrderItemGroupsByOrderBalanceInfo(anotherGroup.QueueTypeId,
                         anotherGroup.QueueTypeCode, anotherGroup.KitchenOrderItemInfos, anotherGroup.QueueData,
-                        anotherGroup.CanBeBalanced));
+                        anotherGroup.CanBeBalanced);
+                    if (anotherGroup.IsFinished)
+                    {
+                        group.Finish();
+                    }
+
+                    KitchenOrderItemGroups.Add(group);
                 }
                 else
                 {

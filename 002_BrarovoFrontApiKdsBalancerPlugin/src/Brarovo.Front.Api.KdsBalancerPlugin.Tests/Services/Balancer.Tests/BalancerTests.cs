@@ -479,6 +479,28 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
         }
 
         [Fact]
+        public void OnConfigurationChanged_OrderLosesOneOfItsQueues_ReleasesItsLoadOnTheOthers()
+        {
+            const string typeId = "t";
+            var removed = new Dto.Queue { Code = 1, Id = "1", TypeId = typeId, IsActive = true };
+            var kept = new Dto.Queue { Code = 2, Id = "2", TypeId = typeId, IsActive = true };
+            var sut = new TestableBalancer(_loggerMock.Object, _configurationManagerMock.Object, _balanceResultRepositoryMock.Object);
+            sut.Exposed_IncrementQueueLoad(removed);
+            sut.Exposed_IncrementQueueLoad(kept);
+            sut.Exposed_BalanceResultByKitchenOrderIdMap[Guid.NewGuid()] = new TestBalanceResult(new[]
+            {
+                new QueueByQueueType(typeId, new QueueData(removed, 0), 1),
+                new QueueByQueueType(typeId, new QueueData(kept, 0), 1)
+            });
+
+            _configurationManagerMock.Raise(m => m.ConfigurationChanged += null!, _configurationManagerMock.Object,
+                new ConfigurationChangedEventArgs(PluginConfigurationHelper.Create(
+                    queues: new List<Dto.QueueGroup> { new() { Queues = new List<Dto.Queue> { kept } } })));
+
+            sut.ExposedGetQueueLoad(kept.Code).Should().Be(0);
+        }
+
+        [Fact]
         public void Dispose_UnsubscribesConfigurationChanged()
         {
             const int code = 1;

@@ -329,6 +329,18 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
             }
         }
 
+        [Fact]
+        public void BalanceResultMerge_FinishedGroupOfNewQueueType_AddsNoQueueLoad()
+        {
+            var finishedGroup = new KitchenOrderItemGroupsByOrderBalanceInfo(_typeDrinks.Id, _typeDrinks.Code, [], new QueueData(_q3, 1), true);
+            finishedGroup.Finish();
+            var result = new ByOrderBalanceResult([]);
+
+            result.Merge(new ByOrderBalanceResult([finishedGroup]));
+
+            result.GetQueueLoadResult().QueueLoadByCode.Should().NotContainKey(_q3.Code);
+        }
+
 #region ___________________ Helper methods ___________________
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Printing
             QueueCodeByTerminal.Clear();
             foreach (var terminal in pluginConfiguration.Terminals)
             {
-                QueueCodeByTerminal.Add(terminal, terminal.OrdersPredicate.ShowQueueCodes.FirstOrDefault());
+                QueueCodeByTerminal.Add(terminal, terminal.OrdersPredicate?.ShowQueueCodes.FirstOrDefault() ?? 0);
             }
 
             QueueGroupByCode.Clear();

@@ -26,10 +26,10 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Printing
         public PrinterServiceCacheSnapshot(PrinterServiceCache printerServiceCache)
         {
             Sections = printerServiceCache.Sections;
-            SectionByTerminalId = printerServiceCache.SectionByTerminalId;
-            SpecGrillTerminalByCode = printerServiceCache.SpecGrillTerminalByCode;
-            QueueCodeByTerminal = printerServiceCache.QueueCodeByTerminal;
-            QueueGroupByCode = printerServiceCache.QueueGroupByCode;
+            SectionByTerminalId = new Dictionary<string, IRestaurantSection>(printerServiceCache.SectionByTerminalId);
+            SpecGrillTerminalByCode = new Dictionary<string, Terminal>(printerServiceCache.SpecGrillTerminalByCode);
+            QueueCodeByTerminal = new Dictionary<Terminal, int>(printerServiceCache.QueueCodeByTerminal);
+            QueueGroupByCode = new Dictionary<int, QueueGroup>(printerServiceCache.QueueGroupByCode);
             ExpoTerminal = printerServiceCache.ExpoTerminal;
             SmartGrillTag = printerServiceCache.SmartGrillTag;
             PrintSpecGrillTag = printerServiceCache.PrintSpecGrillTag;

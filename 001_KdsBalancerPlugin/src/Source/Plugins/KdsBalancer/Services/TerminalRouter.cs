@@ -144,6 +144,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 		/// </summary>
 		public void Dispose()
 		{
+			_configurationManager.ConfigurationChanged -= OnConfigurationChanged;
 			_settings?.Dispose();
 		}
 
@@ -438,7 +439,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 			{
 				_logger.Error(e, $"{logPrefix} Error while updating order's status.");
 
-				return;
+				throw;
 			}
 
 			_logger.Information($"{logPrefix} Order status was successfully updated.");
@@ -512,7 +513,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 				{
 					_logger.Error(e, $"{logPrefix} Error while updating order item's status.");
 
-					continue;
+					throw;
 				}
 
 				_logger.Information($"{logPrefix} Order item's statuses were successfully updated.");
