@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Channels;
 using System.Threading.Tasks;
 using Brarovo.Front.Api.Data.Orders;
@@ -12,8 +13,8 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Utils;
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Services;
 
 /// <summary>
-/// Очередь событий по кухонным заказам: события обрабатываются по одному в порядке поступления
-/// и проходят все этапы работы плагина.
+/// Очередь событий по кухонным заказам: события одного заказа обрабатываются по одному в порядке поступления,
+/// события разных заказов - параллельно; каждое событие проходит все этапы работы плагина.
 /// </summary>
 internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpContext)>, IDisposable
 {
@@ -33,6 +34,11 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
     /// Число необработанных событий по кухонному заказу; заказ без событий удаляется.
     /// </summary>
     private readonly Dictionary<Guid, int> _queueLengthByKitchenOrderId = new();
+
+    /// <summary>
+    /// Обработка последнего события кухонного заказа, за которой встаёт следующее событие этого заказа.
+    /// </summary>
+    private readonly Dictionary<Guid, Task> _lastEventByKitchenOrderId = new();
 
     public PipelineManager(
         IPluginLogger logger,
@@ -106,23 +112,31 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
     {
         await foreach (var (eventContext, bumpContext) in _events.Reader.ReadAllAsync())
         {
-            ProcessEvent(eventContext, bumpContext);
-
+            var kitchenOrderId = eventContext.KitchenOrder.Id;
             lock (_queueLengthByKitchenOrderId)
             {
-                var kitchenOrderId = eventContext.KitchenOrder.Id;
-                var length = _queueLengthByKitchenOrderId[kitchenOrderId] - 1;
-                if (length == 0)
+                var previousEvent = _lastEventByKitchenOrderId.GetValueOrDefault(kitchenOrderId, Task.CompletedTask);
+                _lastEventByKitchenOrderId[kitchenOrderId] = previousEvent.ContinueWith(_ =>
                 {
-                    _queueLengthByKitchenOrderId.Remove(kitchenOrderId);
-                }
-                else
-                {
-                    _queueLengthByKitchenOrderId[kitchenOrderId] = length;
-                }
-            }
+                    ProcessEvent(eventContext, bumpContext);
 
-            _metricProvider.GetManagedCounter(BusinessMetricName.PipelineEventsInQueue)?.Decrement();
+                    lock (_queueLengthByKitchenOrderId)
+                    {
+                        var length = _queueLengthByKitchenOrderId[kitchenOrderId] - 1;
+                        if (length == 0)
+                        {
+                            _queueLengthByKitchenOrderId.Remove(kitchenOrderId);
+                            _lastEventByKitchenOrderId.Remove(kitchenOrderId);
+                        }
+                        else
+                        {
+                            _queueLengthByKitchenOrderId[kitchenOrderId] = length;
+                        }
+                    }
+
+                    _metricProvider.GetManagedCounter(BusinessMetricName.PipelineEventsInQueue)?.Decrement();
+                }, CancellationToken.None, TaskContinuationOptions.LongRunning, TaskScheduler.Default);
+            }
         }
     }
 

@@ -1,5 +1,5 @@
 using System;
-using System.Threading.Tasks;
+using System.Threading;
 using Moq;
 using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
@@ -67,12 +67,12 @@ public abstract class PipelineManagerTestBase
 
         _orderManagerMock.Setup(r => r.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()))
             .Returns((eventContext, default(BumpContext), default(OrderContext)))
-            .Callback(async (EventContext e, BumpContext b) =>
+            .Callback((EventContext e, BumpContext b) =>
             {
                 action?.Invoke(e);
                 if (millisecondsAwaiting > 0)
                 {
-                    await Task.Delay(TimeSpan.FromMilliseconds(millisecondsAwaiting));
+                    Thread.Sleep(TimeSpan.FromMilliseconds(millisecondsAwaiting));
                 }
             });
 

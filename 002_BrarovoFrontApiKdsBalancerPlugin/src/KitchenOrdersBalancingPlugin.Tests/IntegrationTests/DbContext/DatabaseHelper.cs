@@ -8,10 +8,11 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.DbContext
         public static void DeleteDatabase(string dbName)
         {
             SqliteConnection.ClearAllPools();
+            var dbPath = System.IO.Path.Combine(AppContext.BaseDirectory, dbName);
 
-            if (System.IO.File.Exists(dbName))
+            if (System.IO.File.Exists(dbPath))
             {
-                System.IO.File.Delete(dbName);
+                System.IO.File.Delete(dbPath);
             }
             else
             {

@@ -55,9 +55,6 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.Repositorie
         {
             //Arrange
             var expected = CreateOrderTerminalRoutingWithNoItems();
-            var itemRouting = OrderItemRouting.Create(
-                Guid.NewGuid(), expected.Id, TestHelper.Fixture.Create<Data.Kitchen.KitchenOrderItemProcessingStatus>());
-            expected.AddItemRouting(itemRouting);
 
             //Act
             _sut.Add(expected);

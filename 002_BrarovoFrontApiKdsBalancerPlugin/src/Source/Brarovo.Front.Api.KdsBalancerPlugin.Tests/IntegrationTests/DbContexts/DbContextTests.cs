@@ -36,8 +36,8 @@ public sealed class DbContextTests : IAsyncLifetime
     public async Task InitSchema_InitSuccessfully()
     {
         // arrange
-        var tablesExistsSql = @$"SELECT EXISTS (
-    SELECT name
+        var tablesExistsSql = @$"SELECT 7 = (
+    SELECT COUNT(name)
     FROM sqlite_master
     WHERE type='table' AND name IN ('{nameof(OrderTerminalRouting)}',
                                     '{nameof(OrderItemRouting)}',

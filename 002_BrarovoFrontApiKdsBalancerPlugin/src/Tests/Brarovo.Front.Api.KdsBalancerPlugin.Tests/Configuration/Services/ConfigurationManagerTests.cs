@@ -19,7 +19,7 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services;
 using Data = Models.Dto.Config.Data;
 
-public sealed class ConfigurationManagerTests
+public sealed class ConfigurationManagerTests : IDisposable
 {
     private readonly IFixture _fixture;
     private readonly Mock<IPluginLogger> _loggerMock;
@@ -58,6 +58,8 @@ public sealed class ConfigurationManagerTests
             _fileServiceMock.Object,
             _externalServiceMock.Object);
     }
+
+    public void Dispose() => _sut.Dispose();
 
     [Fact]
     public void InitializeConfiguration_ExternalFailsAndFileInitFails_ShouldThrowException()
@@ -128,6 +130,7 @@ public sealed class ConfigurationManagerTests
     {
         // Arrange
         using var cts = new CancellationTokenSource();
+        cts.Token.Register(_sut.Dispose);
 
         InitializeConfigurationFromBraratroWeb(_fixture.Create<PluginConfiguration>());
 
@@ -146,6 +149,7 @@ public sealed class ConfigurationManagerTests
     {
         // Arrange
         using var cts = new CancellationTokenSource();
+        cts.Token.Register(_sut.Dispose);
         
         InitializeConfigurationFromBraratroWeb(_fixture.Create<PluginConfiguration>());
         

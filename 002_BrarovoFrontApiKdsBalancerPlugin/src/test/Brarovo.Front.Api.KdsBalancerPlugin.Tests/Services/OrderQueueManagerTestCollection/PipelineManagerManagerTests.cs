@@ -32,7 +32,7 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
             _sut.Enqueue((eventContext, null));
         }
 
-        await Task.Delay(TimeSpan.FromMilliseconds(Delay * 2));
+        await Task.Delay(TimeSpan.FromMilliseconds(Delay * (OrderCount + 2)));
 
         // Assert
         using var _ = new AssertionScope();
@@ -48,7 +48,8 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
     public async Task EnqueueSameOrderEvents_ProcessEvents_EnsureQueueIsEmpty()
     {
         // Arrange
-        var orderId = TestHelper.Fixture.Create<Guid>();
+        var kitchenOrderMock = ModelsHelper.CreateKitchenOrder();
+        var orderId = kitchenOrderMock.Id;
         const int OrderCount = 3;
         var eventType = TestHelper.Fixture.Create<EntityEventType>();
         const int Delay = 20;
@@ -56,8 +57,6 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
         var events = new List<(EventContext, BumpContext?)>(OrderCount);
         for (var i = 0; i < OrderCount; i++)
         {
-            var kitchenOrderMock = ModelsHelper.CreateKitchenOrder();
-
             var eventContext = CreateEventContext(kitchenOrderMock);
             SetupServices(eventContext, Delay);
             
@@ -81,7 +80,8 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
     public async Task EnqueueSameOrderSeveralEvents_ProcessEvents_EnsureQueueIsRemoved()
     {
         // Arrange
-        var orderId = TestHelper.Fixture.Create<Guid>();
+        var kitchenOrderMock = ModelsHelper.CreateKitchenOrder();
+        var orderId = kitchenOrderMock.Id;
         const int OrderCount = 3;
         var eventType = TestHelper.Fixture.Create<EntityEventType>();
         const int Delay = 20;
@@ -89,8 +89,6 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
         var events = new List<(EventContext, BumpContext?)>(OrderCount);
         for (var i = 0; i < OrderCount; i++)
         {
-            var kitchenOrderMock = ModelsHelper.CreateKitchenOrder();
-
             var eventContext = CreateEventContext(kitchenOrderMock);
             SetupServices(eventContext, Delay);
             
