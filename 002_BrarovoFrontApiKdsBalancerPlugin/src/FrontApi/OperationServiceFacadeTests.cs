@@ -10,18 +10,24 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.FrontApi
 {
     public sealed class OperationServiceFacadeTests
     {
-        [Fact]
-        public void RegisteredExternalOperation_CalledThroughTheHost_CrossesBinaryFormatterBothWays()
+        private readonly Mock<IOperationServiceInternal> host = new Mock<IOperationServiceInternal>();
+        private readonly IOperationService facade;
+        private RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> registered;
+
+        public OperationServiceFacadeTests()
         {
-            RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> registered = null;
-            var host = new Mock<IOperationServiceInternal>();
             host.Setup(h => h.RegisterExternalOperation("kds", "status",
                     It.IsAny<RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]>>()))
                 .Callback((string _, string _, RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> f) => registered = f)
                 .Returns(Mock.Of<IDisposable>());
+            facade = new OperationServiceFacade(host.Object);
+        }
+
+        [Fact]
+        public void RegisteredExternalOperation_CalledThroughTheHost_CrossesBinaryFormatterBothWays()
+        {
             host.Setup(h => h.CallExternalOperation(7, "kds", "status", It.IsAny<byte[]>(), It.IsAny<ITerminal>()))
                 .Returns((int module, string _, string _, byte[] raw, ITerminal _) => registered.Invoke((raw, "T1", module, Guid.Empty)));
-            IOperationService facade = new OperationServiceFacade(host.Object);
 
             facade.RegisterExternalOperation<string, string>("kds", "status",
                 call => $"{call.request} from {call.terminalName}/{call.clientModuleId}", null, null);
@@ -33,13 +39,6 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.FrontApi
         [Fact]
         public void RegisteredExternalOperation_RequestOfAnotherType_IsNotRebuiltWithoutBinder()
         {
-            RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> registered = null;
-            var host = new Mock<IOperationServiceInternal>();
-            host.Setup(h => h.RegisterExternalOperation("kds", "status",
-                    It.IsAny<RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]>>()))
-                .Callback((string _, string _, RemotableFunc<(byte[] request, string terminalName, int pluginModuleId, Guid clientId), byte[]> f) => registered = f)
-                .Returns(Mock.Of<IDisposable>());
-            IOperationService facade = new OperationServiceFacade(host.Object);
             var called = false;
             facade.RegisterExternalOperation<string, string>("kds", "status", call => { called = true; return call.request; }, null, null);
             using var request = new MemoryStream();
