@@ -32,7 +32,7 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
             _sut.Enqueue((eventContext, null));
         }
 
-        await Task.Delay(TimeSpan.FromMilliseconds(Delay * (OrderCount + 2)));
+        await Task.Delay(TimeSpan.FromMilliseconds(Delay * 2));
 
         // Assert
         using var _ = new AssertionScope();
