@@ -147,15 +147,15 @@ namespace Brarovo.Front.Api.Data.DataTransferObjects
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("RawProductId", (object) this.RawProductId);
-      info.AddValue("RawProductSku", (object) this.RawProductSku);
-      info.AddValue("ProductType", (object) this.ProductType);
-      info.AddValue("NameOnTap", (object) this.NameOnTap);
-      info.AddValue("SaleItemId", (object) this.SaleItemId);
-      info.AddValue("SaleItemSizeId", (object) this.SaleItemSizeId);
+      info.AddValue("RawProductId", this.RawProductId);
+      info.AddValue("RawProductSku", this.RawProductSku);
+      info.AddValue("ProductType", this.ProductType);
+      info.AddValue("NameOnTap", this.NameOnTap);
+      info.AddValue("SaleItemId", this.SaleItemId);
+      info.AddValue("SaleItemSizeId", this.SaleItemSizeId);
       info.AddValue("LitresInPortion", this.LitresInPortion);
-      info.AddValue("ExpirationDate", (object) this.ExpirationDate);
-      info.AddValue("Comment", (object) this.Comment);
+      info.AddValue("ExpirationDate", this.ExpirationDate);
+      info.AddValue("Comment", this.Comment);
     }
   }
 }

@@ -105,12 +105,12 @@ namespace Brarovo.Front.Api.Data.DataTransferObjects
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("ZipCode", (object) this.ZipCode);
-      info.AddValue("Country", (object) this.Country);
-      info.AddValue("City", (object) this.City);
-      info.AddValue("Street", (object) this.Street);
-      info.AddValue("House", (object) this.House);
-      info.AddValue("Building", (object) this.Building);
+      info.AddValue("ZipCode", this.ZipCode);
+      info.AddValue("Country", this.Country);
+      info.AddValue("City", this.City);
+      info.AddValue("Street", this.Street);
+      info.AddValue("House", this.House);
+      info.AddValue("Building", this.Building);
     }
   }
 }

@@ -69,7 +69,7 @@ namespace Brarovo.Front.Api.Data.DataTransferObjects
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("Dish", (object) this.Dish);
+      info.AddValue("Dish", this.Dish);
       info.AddValue("Amount", this.Amount);
       info.AddValue("IsChildModifier", this.IsChildModifier);
     }

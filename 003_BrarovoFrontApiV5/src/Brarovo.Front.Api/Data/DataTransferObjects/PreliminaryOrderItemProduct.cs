@@ -88,10 +88,10 @@ namespace Brarovo.Front.Api.Data.DataTransferObjects
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("Dish", (object) this.Dish);
+      info.AddValue("Dish", this.Dish);
       info.AddValue("Amount", this.Amount);
-      info.AddValue("ProductSize", (object) this.ProductSize);
-      info.AddValue("Modifiers", (object) this.Modifiers);
+      info.AddValue("ProductSize", this.ProductSize);
+      info.AddValue("Modifiers", this.Modifiers);
     }
   }
 }

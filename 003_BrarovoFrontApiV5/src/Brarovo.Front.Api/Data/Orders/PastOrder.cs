@@ -397,31 +397,31 @@ namespace Brarovo.Front.Api.Data.Orders
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("OrderId", (object) this.OrderId);
+      info.AddValue("OrderId", this.OrderId);
       info.AddValue("Number", this.Number);
-      info.AddValue("GroupOrderInfo", (object) this.GroupOrderInfo);
-      info.AddValue("SourceOrderInfo", (object) this.SourceOrderInfo);
+      info.AddValue("GroupOrderInfo", this.GroupOrderInfo);
+      info.AddValue("SourceOrderInfo", this.SourceOrderInfo);
       info.AddValue("Storned", this.Storned);
       info.AddValue("Deleted", this.Deleted);
       info.AddValue("OpenTime", this.OpenTime);
       info.AddValue("CloseTime", this.CloseTime);
-      info.AddValue("Waiter", (object) this.Waiter);
-      info.AddValue("Cashier", (object) this.Cashier);
-      info.AddValue("CashRegister", (object) this.CashRegister);
+      info.AddValue("Waiter", this.Waiter);
+      info.AddValue("Cashier", this.Cashier);
+      info.AddValue("CashRegister", this.CashRegister);
       info.AddValue("CafeSessionNumber", this.CafeSessionNumber);
       info.AddValue("CafeSessionOpenTime", this.CafeSessionOpenTime);
-      info.AddValue("CafeSessionId", (object) this.CafeSessionId);
-      info.AddValue("FiscalChequeNumbers", (object) this.FiscalChequeNumbers);
+      info.AddValue("CafeSessionId", this.CafeSessionId);
+      info.AddValue("FiscalChequeNumbers", this.FiscalChequeNumbers);
       info.AddValue("TableNumber", this.TableNumber);
-      info.AddValue("RestaurantSection", (object) this.RestaurantSection);
-      info.AddValue("OrderType", (object) this.OrderType);
-      info.AddValue("Items", (object) this.Items);
-      info.AddValue("Payments", (object) this.Payments);
-      info.AddValue("CardTransactions", (object) this.CardTransactions);
-      info.AddValue("GroupPastOrders", (object) this.GroupPastOrders);
-      info.AddValue("WriteoffReason", (object) this.WriteoffReason);
-      info.AddValue("PublicExternalData", (object) this.PublicExternalData);
-      info.AddValue("OriginName", (object) this.OriginName);
+      info.AddValue("RestaurantSection", this.RestaurantSection);
+      info.AddValue("OrderType", this.OrderType);
+      info.AddValue("Items", this.Items);
+      info.AddValue("Payments", this.Payments);
+      info.AddValue("CardTransactions", this.CardTransactions);
+      info.AddValue("GroupPastOrders", this.GroupPastOrders);
+      info.AddValue("WriteoffReason", this.WriteoffReason);
+      info.AddValue("PublicExternalData", this.PublicExternalData);
+      info.AddValue("OriginName", this.OriginName);
     }
   }
 }

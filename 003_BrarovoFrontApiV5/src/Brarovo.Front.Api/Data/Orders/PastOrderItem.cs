@@ -170,8 +170,8 @@ namespace Brarovo.Front.Api.Data.Orders
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("Product", (object) this.Product);
-      info.AddValue("ProductSize", (object) this.ProductSize);
+      info.AddValue("Product", this.Product);
+      info.AddValue("ProductSize", this.ProductSize);
       info.AddValue("IsMainDish", this.IsMainDish);
       info.AddValue("Price", this.Price);
       info.AddValue("Amount", this.Amount);
@@ -179,7 +179,7 @@ namespace Brarovo.Front.Api.Data.Orders
       info.AddValue("SumWithDiscounts", this.SumWithDiscounts);
       info.AddValue("VatRate", this.VatRate);
       info.AddValue("VatSum", this.VatSum);
-      info.AddValue("FoodValue", (object) this.FoodValue);
+      info.AddValue("FoodValue", this.FoodValue);
     }
   }
 }

@@ -156,14 +156,14 @@ namespace Brarovo.Front.Api.Data.Orders
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("PastOrderInfo", (object) this.PastOrderInfo);
-      info.AddValue("StornoOrderInfo", (object) this.StornoOrderInfo);
-      info.AddValue("Cashier", (object) this.Cashier);
-      info.AddValue("CashRegister", (object) this.CashRegister);
-      info.AddValue("RestaurantSection", (object) this.RestaurantSection);
-      info.AddValue("OrderType", (object) this.OrderType);
-      info.AddValue("Items", (object) this.Items);
-      info.AddValue("Payment", (object) this.Payment);
+      info.AddValue("PastOrderInfo", this.PastOrderInfo);
+      info.AddValue("StornoOrderInfo", this.StornoOrderInfo);
+      info.AddValue("Cashier", this.Cashier);
+      info.AddValue("CashRegister", this.CashRegister);
+      info.AddValue("RestaurantSection", this.RestaurantSection);
+      info.AddValue("OrderType", this.OrderType);
+      info.AddValue("Items", this.Items);
+      info.AddValue("Payment", this.Payment);
     }
   }
 }
