@@ -75,14 +75,12 @@ namespace Brarovo.Front.Api.RemotingHelpers
 
 		public CheckFfd12MarkingResult CheckFfd12Marking(CheckFfd12MarkingTask task, IUser cashier)
 		{
-			var ffdCashRegister = GetFfdCashRegister();
-			return ffdCashRegister.CheckFfd12Marking(task, cashier);
+			return GetFfdCashRegister().CheckFfd12Marking(task, cashier);
 		}
 
 		public FiscalTagsResult GetDocumentFiscalTags(GetFiscalTagsTask task, IUser cashier)
 		{
-			var ffdCashRegister = GetFfdCashRegister();
-			return ffdCashRegister.GetDocumentFiscalTags(task, cashier);
+			return GetFfdCashRegister().GetDocumentFiscalTags(task, cashier);
 		}
 
 		public AutosearchDeviceSettingsResult SearchSettings(AutosearchDeviceSettingsTask task)
@@ -114,14 +112,12 @@ namespace Brarovo.Front.Api.RemotingHelpers
 
 		public void DoFfd10Correction(Ffd10CorrectionTask task, IUser cashier, IViewManager viewManager)
 		{
-			var ffdCashRegister = GetFfdCashRegister();
-			ffdCashRegister.DoFfd10Correction(task, cashier, viewManager);
+			GetFfdCashRegister().DoFfd10Correction(task, cashier, viewManager);
 		}
 
 		public void DoFfd11Correction(Ffd11CorrectionTask task, IUser cashier, IViewManager viewManager)
 		{
-			var ffdCashRegister = GetFfdCashRegister();
-			ffdCashRegister.DoFfd11Correction(task, cashier, viewManager);
+			GetFfdCashRegister().DoFfd11Correction(task, cashier, viewManager);
 		}
 
 		public bool IsFfdInterfaceSuppored() => cashRegister is IFfdCashRegister;

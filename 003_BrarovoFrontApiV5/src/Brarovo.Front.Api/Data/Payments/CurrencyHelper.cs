@@ -64,10 +64,9 @@ namespace Brarovo.Front.Api.Data.Payments
 
     private static decimal MoneyRound(this decimal sum, int decimals)
     {
-      var result = decimals >= 0
+      return decimals >= 0
                      ? Math.Round(sum, decimals, MidpointRounding.AwayFromZero)
                      : Round(sum, decimals);
-      return result;
     }
 
     private static decimal Round(decimal value, int decimals)
