@@ -23,15 +23,4 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Razor
 
         public IPluginContextService ContextService { get; set; }
     }
-
-    public sealed class TemplateModifierInfo
-    {
-        public decimal Amount { get; set; }
-
-        public string Name { get; set; }
-
-        public decimal DefaultAmount { get; set; }
-
-        public bool SmartGrill { get; set; }
-    }
 }
