@@ -91,17 +91,17 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
                 kitchenOrderData.Actions.Add(GetOrderAction(terminalRouting));
 
                 // All order items in one terminal routing item have same processing status
-                foreach (var orderItemRouiting in terminalRouting.OrderItemsRouting) {
-                    AddOrUpdateKitchenOrderItemData(kitchenOrderData, terminalRouting, orderItemRouiting, orderContext, logPrefix);
+                foreach (var orderItemRouting in terminalRouting.OrderItemsRouting) {
+                    AddOrUpdateKitchenOrderItemData(kitchenOrderData, terminalRouting, orderItemRouting, orderContext, logPrefix);
                 }
             }
         }
 
-        private void AddOrUpdateKitchenOrderItemData(KitchenOrderData kitchenOrderData, TerminalRoutingInfo terminalRouting, OrderItemRoutingInfo orderItemRouiting, OrderContext orderContext, string logPrefix) {
-            var itemInfo = orderContext.KitchenItems.FirstOrDefault(item => item.Id == orderItemRouiting.ItemId);
+        private void AddOrUpdateKitchenOrderItemData(KitchenOrderData kitchenOrderData, TerminalRoutingInfo terminalRouting, OrderItemRoutingInfo orderItemRouting, OrderContext orderContext, string logPrefix) {
+            var itemInfo = orderContext.KitchenItems.FirstOrDefault(item => item.Id == orderItemRouting.ItemId);
             if (itemInfo == null) {
                 _logger.Error(
-                    $"{logPrefix} Cannot find kitchen item [{orderItemRouiting.ItemId}] in " +
+                    $"{logPrefix} Cannot find kitchen item [{orderItemRouting.ItemId}] in " +
                     "order context, but this item is presented in routing context.");
 
                 return;
@@ -119,7 +119,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
                 kitchenOrderData.Items.Add(kitchenItemData);
             }
 
-            kitchenItemData.Actions.Add(GetItemAction(terminalRouting, orderItemRouiting));
+            kitchenItemData.Actions.Add(GetItemAction(terminalRouting, orderItemRouting));
         }
 
         private static KitchenOrderQueueData[] ConvertQueues(QueueContext queueContext) {
@@ -149,9 +149,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
             };
         }
 
-        private static KVSAction GetItemAction(TerminalRoutingInfo terminalRouting, OrderItemRoutingInfo orderItemRouiting) {
-            int? newState = orderItemRouiting.NextItemStatus.HasValue
-                ? (int)orderItemRouiting.NextItemStatus
+        private static KVSAction GetItemAction(TerminalRoutingInfo terminalRouting, OrderItemRoutingInfo orderItemRouting) {
+            int? newState = orderItemRouting.NextItemStatus.HasValue
+                ? (int)orderItemRouting.NextItemStatus
                 : (int?)null;
 
             return new KVSAction {

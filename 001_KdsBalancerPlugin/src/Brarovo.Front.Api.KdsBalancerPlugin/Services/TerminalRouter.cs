@@ -527,7 +527,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 		{
 			// Для (Code + IsOffline)
 			(string, bool) OnlineResult(string terminalCode) => (terminalCode, false);
-			(string, bool) OffilneResult(string terminalCode) => (terminalCode, true);
+			(string, bool) OfflineResult(string terminalCode) => (terminalCode, true);
 
 			if (terminal.IsActive)
 			{
@@ -543,7 +543,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
 
 			if (string.IsNullOrEmpty(backupTerminalCode))
 			{
-				return OffilneResult(terminal.Code);
+				return OfflineResult(terminal.Code);
 			}
 
 			return OnlineResult(backupTerminalCode);
