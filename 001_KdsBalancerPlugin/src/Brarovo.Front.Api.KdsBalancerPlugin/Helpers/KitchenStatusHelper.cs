@@ -44,9 +44,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Helpers
             };
         }
 
-        public static string GetOrderStatusName(KitchenOrderState preparationStatusCode)
+        public static string GetOrderStatusName(KitchenOrderState orderState)
         {
-            return preparationStatusCode switch
+            return orderState switch
             {
                 KitchenOrderState.Queued => QueuedStatusName,
                 KitchenOrderState.ReadyForCooking => ReadyForCookingStatusName,
@@ -58,9 +58,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Helpers
         }
 
         public static KitchenOrderProcessingStatus GetKitchenOrderProcessingStatus(
-            KitchenOrderState preparationStatusCode)
+            KitchenOrderState orderState)
         {
-            return preparationStatusCode switch
+            return orderState switch
             {
                 KitchenOrderState.Queued => KitchenOrderProcessingStatus.Queued,
                 KitchenOrderState.ReadyForCooking => KitchenOrderProcessingStatus.Queued,

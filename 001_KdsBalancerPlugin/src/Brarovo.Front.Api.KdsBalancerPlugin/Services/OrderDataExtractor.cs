@@ -139,7 +139,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
                     kitchenItem.Amount,
                     kitchenItem.Deleted,
                     isModifier: false,
-                    amountIndepended: false,
+                    amountIndependent: false,
                     isSeparate: false));
                 foreach (IKitchenOrderModifierItem modifier in kitchenItem.Modifiers)
                 {
@@ -153,7 +153,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
                         modifier.Amount,
                         modifier.Deleted,
                         isModifier: true,
-                        amountIndepended: modifier.AmountIndependentOfParentAmount,
+                        amountIndependent: modifier.AmountIndependentOfParentAmount,
                         isSeparate: modifier.IsSeparate));
                 }
             }

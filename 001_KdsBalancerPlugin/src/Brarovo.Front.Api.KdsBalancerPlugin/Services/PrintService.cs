@@ -162,7 +162,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
         private void PrintSpecGrill(IKitchenOrder kitchenOrder, Guid correlationId, IProductTagGroup smartGrillTag, 
             IProductTagGroup printSpecGrillTag, string lineName, IPrinterQueueRef printer, string terminalCode)
         {
-            var cashName = GetRegistryName(kitchenOrder);
+            var cashName = GetCashRegisterName(kitchenOrder);
             var items = PrepeareProductItemsToPrint(kitchenOrder, smartGrillTag, printSpecGrillTag, cashName,
                 lineName, correlationId, terminalCode);
             var lockObject = GetPrinterLock(printer.Id);
@@ -204,7 +204,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
             _printTimeAverageMs?.SetValue(watch.ElapsedMilliseconds);
         }
 
-        private string GetRegistryName(IKitchenOrder kitchenOrder)
+        private string GetCashRegisterName(IKitchenOrder kitchenOrder)
         {
             var cashRegisterNumber = _externalDataManager.GetCashRegisterNumber(kitchenOrder);
             return $"КТ#{cashRegisterNumber}";

@@ -60,8 +60,8 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer
             QueueTypeCodeByQueueTypeIdMap = queueTypes.ToDictionary(qt => qt.Id, qt => qt.Code);
 
             var queueGroups = pluginConfiguration.QueueGroups;
-            var allHasSources = queueGroups.Where(g => g != null && g.Queues != null && g.Queues.Count > 0); // Берем все QueueGroup, которые не пустые
-            EmptySourceGroups = allHasSources.Where(qg => qg.Sources == null || qg.Sources.Count == 0).ToList(); // Берем все QueueGroup, которые не привязаны к какому-либо источнику
+            var nonEmptyGroups = queueGroups.Where(g => g != null && g.Queues != null && g.Queues.Count > 0); // Берем все QueueGroup, которые не пустые
+            EmptySourceGroups = nonEmptyGroups.Where(qg => qg.Sources == null || qg.Sources.Count == 0).ToList(); // Берем все QueueGroup, которые не привязаны к какому-либо источнику
             QueueGroupsBySourceMap = BuildQueueGroupsBySourceMap(queueGroups);
             QueuesByQueueTypeMap = BuildQueuesByQueueTypeMap(queueGroups);
             QueueGroupByQueueMap = BuildQueueGroupByQueueMap(queueGroups);
@@ -88,16 +88,16 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer
 
                 foreach (var source in group.Sources)  // Если не обрабатывать null QueueGroup.Sources, случится NullReferenceException
                 {
-                    if (!sourceGroupsMap.TryGetValue(source, out var orders))
+                    if (!sourceGroupsMap.TryGetValue(source, out var groups))
                     {
-                        orders = new List<QueueGroup>();
+                        groups = new List<QueueGroup>();
                         // При при последующей записи новых QueueGroup список не будет создаваться заново
-                        sourceGroupsMap[source] = orders;
+                        sourceGroupsMap[source] = groups;
                     }
 
-                    if (!orders.Any(g => g.Code == group.Code))
+                    if (!groups.Any(g => g.Code == group.Code))
                     {
-                        orders.Add(group); // Может возникнуть ситуация, когда один и тот же источник оказался в разных QueueGroup 
+                        groups.Add(group); // Может возникнуть ситуация, когда один и тот же источник оказался в разных QueueGroup 
                     }
                 }
             }

@@ -15,9 +15,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Context
         public TaskCompletionSource<bool> EventCompleted { get; private set; }
         public Exception Exception { get; private set; }
 
-        public EventContext(Guid processId, IKitchenOrder kitchenOrder, IOrder order = null)
+        public EventContext(Guid correlationId, IKitchenOrder kitchenOrder, IOrder order = null)
         {
-            CorrelationId = processId;
+            CorrelationId = correlationId;
             KitchenOrder = kitchenOrder;
             Order = order;
             EventCompleted = new TaskCompletionSource<bool>();

@@ -34,7 +34,7 @@ public sealed class KitchenOrderItem
 
     public KitchenOrderItem(Guid id, Guid? kitchenParentId, string productName, Guid productId,
         KitchenOrderItemProcessingStatus processingStatus, Guid cookingPlaceId, decimal amount, bool deleted,
-        bool isModifier, bool amountIndepended, bool isSeparate)
+        bool isModifier, bool amountIndependent, bool isSeparate)
     {
         Id = id;
         ParentId = kitchenParentId;
@@ -45,7 +45,7 @@ public sealed class KitchenOrderItem
         Amount = amount;
         Deleted = deleted;
         IsModifier = isModifier;
-        AmountIndependentOfParentAmount = amountIndepended;
+        AmountIndependentOfParentAmount = amountIndependent;
         IsSeparate = isSeparate;
     }
 }

@@ -9,10 +9,10 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Database.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories.Contracts;
-using QueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+using OrderHistoryQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
                      Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderHistory
                      >;
-using OrderItemQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+using OrderItemHistoryQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
                               Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderItemHistory
                               >;
 
@@ -66,9 +66,9 @@ WHERE oih.OrderId = @OrderId;
             string insertOrderHistorySql =
                 @"
 INSERT INTO ""OrderHistory""
-(" + QueryHelpers.ColumnNames + @")
+(" + OrderHistoryQueryHelpers.ColumnNames + @")
 VALUES
-" + QueryHelpers.GetColumnValues(orderChangeRecord) + @"
+" + OrderHistoryQueryHelpers.GetColumnValues(orderChangeRecord) + @"
 ";
 
             ActionWithTransaction((connection, transaction) =>
@@ -87,9 +87,9 @@ VALUES
             string insertOrderItemsHistorySql =
                 @"
 INSERT INTO ""OrderItemHistory"" 
-(" + OrderItemQueryHelpers.ColumnNames + @")
+(" + OrderItemHistoryQueryHelpers.ColumnNames + @")
 VALUES
-" + string.Join(",\n", orderItemChangeRecords.Select(OrderItemQueryHelpers.GetColumnValues)) + @"
+" + string.Join(",\n", orderItemChangeRecords.Select(OrderItemHistoryQueryHelpers.GetColumnValues)) + @"
 ";
 
             ActionWithTransaction((connection, transaction) =>

@@ -470,7 +470,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
         /// </summary>
         private static EventContext CreateEventContext()
             => new(
-                processId: Guid.NewGuid(),
+                correlationId: Guid.NewGuid(),
                 kitchenOrder: new KitchenOrderMock(),
                 order: null);
 
@@ -499,7 +499,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 amount: TestHelper.Fixture.Create<decimal>(),
                 deleted: TestHelper.Fixture.Create<bool>(),
                 isModifier: TestHelper.Fixture.Create<bool>(),
-                amountIndepended: TestHelper.Fixture.Create<bool>(),
+                amountIndependent: TestHelper.Fixture.Create<bool>(),
                 isSeparate: TestHelper.Fixture.Create<bool>());
 
         /// <summary>
@@ -518,7 +518,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.Balancer_Tests
                 amount: item.Amount,
                 deleted: item.Deleted,
                 isModifier: item.IsModifier,
-                amountIndepended: item.AmountIndependentOfParentAmount,
+                amountIndependent: item.AmountIndependentOfParentAmount,
                 isSeparate: item.IsSeparate);
 
         /// <summary>
