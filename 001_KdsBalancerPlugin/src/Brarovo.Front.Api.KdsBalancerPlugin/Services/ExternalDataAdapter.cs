@@ -135,7 +135,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         private static KVSAction GetOrderAction(TerminalRoutingInfo terminalRouting) {
             int? newState = terminalRouting.NextOrderStatus.HasValue
                 ? (int)terminalRouting.NextOrderStatus
-                : (int?)null;
+                : null;
 
             return new KVSAction {
                 Resolution = new PredicateResolution {
@@ -152,7 +152,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         private static KVSAction GetItemAction(TerminalRoutingInfo terminalRouting, OrderItemRoutingInfo orderItemRouting) {
             int? newState = orderItemRouting.NextItemStatus.HasValue
                 ? (int)orderItemRouting.NextItemStatus
-                : (int?)null;
+                : null;
 
             return new KVSAction {
                 Resolution = new PredicateResolution {

@@ -283,8 +283,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
                     throw new ArgumentNullException(nameof(data));
                 }
 
-                string value = JsonConvert.SerializeObject(data);
-                return value;
+                return JsonConvert.SerializeObject(data);
             } catch {
                 //Ошибка сериализации переменной
                 _logger.Error($"Cannot serialize external data value for kitchen order [{kitchenOrder.Id}] from type [{typeof(TData).Name}]");
@@ -296,8 +295,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         private TData DeserializeData<TData>(string value) where TData : new() {
             
             try {
-                var data = JsonConvert.DeserializeObject<TData>(value);
-                return data;
+                return JsonConvert.DeserializeObject<TData>(value);
             } catch {
                 _logger.Error("Cannot parse kitchen order's external data into type [" + typeof(TData).Name + "]: " + value);
                 return default;
@@ -341,8 +339,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         /// <param name="callingMethod">Имя вызывающего внешнего метода</param>
         /// <returns>Данные или null</returns>
         private string GetExternalDataByKey(Guid kitchenOrderId, string key, string callingMethod) {
-            var data = _pluginContextService.TryGetKitchenOrderExternalDataByKey(kitchenOrderId, key);
-            return data;
+            return _pluginContextService.TryGetKitchenOrderExternalDataByKey(kitchenOrderId, key);
         }
 
         /// <summary>
@@ -352,8 +349,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         /// <param name="callingMethod">Имя вызывающего внешнего метода</param>
         /// <returns>Данные или null</returns>
         private string GetExternalDataByKey(IKitchenOrder kitchenOrder, string key, string callingMethod) {
-            var data = _pluginContextService.TryGetKitchenOrderExternalDataByKey(kitchenOrder, key);
-            return data;
+            return _pluginContextService.TryGetKitchenOrderExternalDataByKey(kitchenOrder, key);
         }
         #endregion
     }

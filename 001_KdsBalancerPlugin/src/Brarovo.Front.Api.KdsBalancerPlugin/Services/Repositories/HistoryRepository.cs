@@ -36,12 +36,10 @@ FROM ""OrderHistory"" oh
 WHERE oh.OrderId = @OrderId;
 ";
 
-            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistorySql, new
+            return GetData(connection => connection.Query<OrderHistory>(getOrdersHistorySql, new
             {
                 OrderId = orderId.ToString()
             }).ToArray());
-
-            return ordersHistory;
         }
 
         public OrderItemHistory[] GetOrderItemsHistory(Guid orderId)
@@ -53,12 +51,10 @@ FROM ""OrderItemHistory"" oih
 WHERE oih.OrderId = @OrderId;
 ";
 
-            OrderItemHistory[] orderItemsHistory = GetData(connection => connection.Query<OrderItemHistory>(getOrderItemsHistorySql, new
+            return GetData(connection => connection.Query<OrderItemHistory>(getOrderItemsHistorySql, new
             {
                 OrderId = orderId.ToString()
             }).ToArray());
-
-            return orderItemsHistory;
         }
 
         public void Add(OrderHistory orderChangeRecord)
@@ -118,13 +114,11 @@ ORDER BY oh.Date DESC
 LIMIT @OrdersCount;
 ";
 
-            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistoryDataSql, new
+            return GetData(connection => connection.Query<OrderHistory>(getOrdersHistoryDataSql, new
             {
                 TerminalCode = terminalCode,
                 OrdersCount = ordersCount
             }).ToArray());
-
-            return ordersHistory;
         }
 
         #endregion

@@ -30,13 +30,11 @@ FROM ""OrderItemSlip"" ois
 WHERE ois.OrderItemId = @OrderItemId 
 AND ois.TerminalCode = @TerminalCode";
 
-            OrderItemSlip data = GetData(connection => connection.QueryFirstOrDefault<OrderItemSlip>(getOrderItemSlipSql, new 
+            return GetData(connection => connection.QueryFirstOrDefault<OrderItemSlip>(getOrderItemSlipSql, new 
             {
                 OrderItemId = kitchenOrderItemId.ToString(),
                 TerminalCode = terminalCode
             }));
-
-            return data;
         }
 
         public void Upsert(OrderItemSlip printedItemData)

@@ -58,7 +58,7 @@ LEFT JOIN ""OrderItem"" oi ON o.Id = oi.OrderId
 WHERE o.Id = @Id;
 ";
 
-            Order orderData = GetData(connection => GetResultOrders(connection.Query<Order, OrderItem, Order>(
+            return GetData(connection => GetResultOrders(connection.Query<Order, OrderItem, Order>(
                 getOrderDataSql,
                 (order, orderItem) =>
                 {
@@ -74,8 +74,6 @@ WHERE o.Id = @Id;
                 {
                     Id = orderId.ToString()
                 })).FirstOrDefault());
-
-            return orderData;
         }
 
         public void Update(Order order)
@@ -106,7 +104,7 @@ LEFT JOIN ""OrderItem"" oi ON o.Id = oi.OrderId
 WHERE o.Id IN @Id;
 ";
 
-            Order[] data = GetData(connection => GetResultOrders(connection.Query<Order, OrderItem, Order>(
+            return GetData(connection => GetResultOrders(connection.Query<Order, OrderItem, Order>(
                 getOrdersSql,
                 (order, orderItem) =>
                 {
@@ -122,8 +120,6 @@ WHERE o.Id IN @Id;
                 {
                     Id = orderIds.Select(id => id.ToString())
                 })).ToArray());
-
-            return data;
         }
 
         #endregion

@@ -16,8 +16,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.QueueLoadResult
             {
                 foreach (var queue in item.QueueByQueueTypes.Select(qbqt => qbqt.QueueData).ToArray())
                 {
-                    var availableQueue = queue.Queue;
-                    var key = availableQueue.Code;
+                    var key = queue.Queue.Code;
 
                     if(!QueueLoadByCode.TryGetValue(key, out var count))
                     {

@@ -18,8 +18,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.QueueLoadResult
                     continue;
                 }
 
-                var availableQueue = group.QueueData.Queue;
-                var key = availableQueue.Code;
+                var key = group.QueueData.Queue.Code;
 
                 if (QueueLoadByCode.TryGetValue(key, out var count))
                 {
