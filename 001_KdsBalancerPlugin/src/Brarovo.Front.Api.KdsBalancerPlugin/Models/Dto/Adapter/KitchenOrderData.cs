@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Brarovo.Front.Api.Data.Orders;
@@ -20,7 +21,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Adapter
         public IList<KitchenOrderQueueData> Queues { get; set; }
 
         [JsonProperty("hash")]
-        [System.ObsoleteAttribute]
+        [Obsolete]
         public string Hash { get; set; }
 
         [JsonProperty("deleted_items")]
