@@ -168,7 +168,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         /// <param name="callingMethod">Имя вызывающего внешнего метода</param>
         /// <returns>Данные указанного типа для идентификатора заказа или null, если данных не найдено</returns>
         public TData GetKitchenOrderData<TData>(Guid kitchenOrderId, ExternalDataType dataType = ExternalDataType.Data, [CallerMemberName] string callingMethod = "") where TData : new() {
-            string key = SelectDataType(dataType);
+            string key = GetDataKey(dataType);
             var value = GetExternalDataByKey(kitchenOrderId, key, callingMethod);
             if (string.IsNullOrEmpty(value))
             {
@@ -205,7 +205,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
         /// <param name="callingMethod">Имя вызывающего внешнего метода</param>
         /// <returns>Данные указанного типа для идентификатора заказа или null, если данных не найдено</returns>
         public string GetKitchenOrderDataString(IKitchenOrder kitchenOrder, ExternalDataType dataType = ExternalDataType.Data, bool internalOnly = false, [CallerMemberName] string callingMethod = "") {
-            string key = SelectDataType(dataType);
+            string key = GetDataKey(dataType);
 
             string internalData = null;
             // Смотрим, данные из API или дополнительные поля нам запрашиваются
@@ -302,7 +302,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services {
             }
         }
 
-        private string SelectDataType(ExternalDataType dataType) {
+        private string GetDataKey(ExternalDataType dataType) {
 
             string key = null;
             switch (dataType)

@@ -40,9 +40,9 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Models.Balancer.KitchenItem
             }
         }
 
-        public static readonly KitchenOrderItemCookingDataComparer Comparer = new KitchenOrderItemCookingDataComparer();
+        public static readonly KitchenOrderItemBasicInfoComparer Comparer = new KitchenOrderItemBasicInfoComparer();
 
-        public sealed class KitchenOrderItemCookingDataComparer : IEqualityComparer<KitchenOrderItemBasicInfo>
+        public sealed class KitchenOrderItemBasicInfoComparer : IEqualityComparer<KitchenOrderItemBasicInfo>
         {
             public bool Equals(KitchenOrderItemBasicInfo first, KitchenOrderItemBasicInfo second)
             {
