@@ -9,10 +9,10 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Database.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories.Contracts;
-using QueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+using OrderHistoryQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
                      Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderHistory
                      >;
-using OrderItemQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
+using OrderItemHistoryQueryHelpers = Brarovo.Front.Api.KdsBalancerPlugin.Database.Helpers.QueryHelpers <
                               Brarovo.Front.Api.KdsBalancerPlugin.Models.Entities.OrderItemHistory
                               >;
 
@@ -36,12 +36,10 @@ FROM ""OrderHistory"" oh
 WHERE oh.OrderId = @OrderId;
 ";
 
-            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistorySql, new
+            return GetData(connection => connection.Query<OrderHistory>(getOrdersHistorySql, new
             {
                 OrderId = orderId.ToString()
             }).ToArray());
-
-            return ordersHistory;
         }
 
         public OrderItemHistory[] GetOrderItemsHistory(Guid orderId)
@@ -53,12 +51,10 @@ FROM ""OrderItemHistory"" oih
 WHERE oih.OrderId = @OrderId;
 ";
 
-            OrderItemHistory[] orderItemsHistory = GetData(connection => connection.Query<OrderItemHistory>(getOrderItemsHistorySql, new
+            return GetData(connection => connection.Query<OrderItemHistory>(getOrderItemsHistorySql, new
             {
                 OrderId = orderId.ToString()
             }).ToArray());
-
-            return orderItemsHistory;
         }
 
         public void Add(OrderHistory orderChangeRecord)
@@ -66,9 +62,9 @@ WHERE oih.OrderId = @OrderId;
             string insertOrderHistorySql =
                 @"
 INSERT INTO ""OrderHistory""
-(" + QueryHelpers.ColumnNames + @")
+(" + OrderHistoryQueryHelpers.ColumnNames + @")
 VALUES
-" + QueryHelpers.GetColumnValues(orderChangeRecord) + @"
+" + OrderHistoryQueryHelpers.GetColumnValues(orderChangeRecord) + @"
 ";
 
             ActionWithTransaction((connection, transaction) =>
@@ -87,9 +83,9 @@ VALUES
             string insertOrderItemsHistorySql =
                 @"
 INSERT INTO ""OrderItemHistory"" 
-(" + OrderItemQueryHelpers.ColumnNames + @")
+(" + OrderItemHistoryQueryHelpers.ColumnNames + @")
 VALUES
-" + string.Join(",\n", orderItemChangeRecords.Select(OrderItemQueryHelpers.GetColumnValues)) + @"
+" + string.Join(",\n", orderItemChangeRecords.Select(OrderItemHistoryQueryHelpers.GetColumnValues)) + @"
 ";
 
             ActionWithTransaction((connection, transaction) =>
@@ -118,13 +114,11 @@ ORDER BY oh.Date DESC
 LIMIT @OrdersCount;
 ";
 
-            OrderHistory[] ordersHistory = GetData(connection => connection.Query<OrderHistory>(getOrdersHistoryDataSql, new
+            return GetData(connection => connection.Query<OrderHistory>(getOrdersHistoryDataSql, new
             {
                 TerminalCode = terminalCode,
                 OrdersCount = ordersCount
             }).ToArray());
-
-            return ordersHistory;
         }
 
         #endregion
