@@ -13,7 +13,6 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Models.Enums;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Settings;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Repositories.Contracts;
-using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Base;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents.Base;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Mocks;

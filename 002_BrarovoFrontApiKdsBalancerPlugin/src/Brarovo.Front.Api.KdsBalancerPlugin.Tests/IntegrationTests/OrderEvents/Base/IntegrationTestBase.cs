@@ -8,10 +8,9 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Models.Settings;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
-using Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents.Base;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Mocks;
 
-namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Base;
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.OrderEvents.Base;
 
 /// <summary>
 /// The plug-in composed as its entry class composes it, with Front replaced by <see cref="PluginContextServiceMock"/>
