@@ -2,9 +2,9 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Mocks;
 
-namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.OrderQueueManagerTestCollection;
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.PipelineManagerTestCollection;
 
-public sealed class PipelineManagerManagerDifferentOrdersTests : PipelineManagerTestBase
+public sealed class PipelineManagerDifferentOrdersTests : PipelineManagerTestBase
 {
     [Theory]
     [InlineData(2)]
@@ -30,7 +30,7 @@ public sealed class PipelineManagerManagerDifferentOrdersTests : PipelineManager
         }
 
         // Act
-        foreach ((var eventContext, var x) in events)
+        foreach ((var eventContext, var _) in events)
         {
             _sut.Enqueue((eventContext, null));
         }
@@ -38,9 +38,9 @@ public sealed class PipelineManagerManagerDifferentOrdersTests : PipelineManager
         await Task.Delay(TimeSpan.FromMilliseconds(delay * 2));
 
         // Assert
-        _orderManagerMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext?>()),
+        _orderDataExtractorMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext?>()),
             Times.AtLeast(count));
-        _orderManagerMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext?>()),
+        _orderDataExtractorMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext?>()),
             Times.AtMost(count));
     }
 }

@@ -11,9 +11,9 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Mocks;
 using Xunit;
 
-namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.OrderQueueManagerTestCollection;
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.PipelineManagerTestCollection;
 
-public sealed class PipelineManagerManagerSameOrderEventsTests : PipelineManagerTestBase
+public sealed class PipelineManagerSameOrderEventsTests : PipelineManagerTestBase
 {
     [Theory]
     [InlineData(2)]
@@ -29,7 +29,7 @@ public sealed class PipelineManagerManagerSameOrderEventsTests : PipelineManager
         var resultQueue = new ConcurrentQueue<int>();
         var orderHandlingDuration = 10;
 
-        var @events = new List<(EventContext, BumpContext)>(count);
+        var events = new List<(EventContext, BumpContext)>(count);
 
         for (int i = 0; i < count; i++)
         {
@@ -54,8 +54,8 @@ public sealed class PipelineManagerManagerSameOrderEventsTests : PipelineManager
 
         await Task.Delay(timeOut);
 
-        _orderManagerMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()), Times.AtLeast(count));
-        _orderManagerMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()), Times.AtMost(count));
+        _orderDataExtractorMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()), Times.AtLeast(count));
+        _orderDataExtractorMock.Verify(s => s.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()), Times.AtMost(count));
 
         resultQueue.ToArray().Should().BeInAscendingOrder();
     }

@@ -7,7 +7,7 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Services;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Contracts;
 using Brarovo.Front.Api.KdsBalancerPlugin.Services.Metrics.Contracts;
 
-namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.OrderQueueManagerTestCollection;
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.PipelineManagerTestCollection;
 
 public abstract class PipelineManagerTestBase
 {
@@ -15,7 +15,7 @@ public abstract class PipelineManagerTestBase
     protected readonly Mock<ITerminalRouter> _terminalRouterMock;
     protected readonly Mock<IHistoryManager> _historyManagerMock;
     protected readonly Mock<IExternalDataAdapter> _externalDataAdapterMock;
-    protected readonly Mock<IOrderDataExtractor> _orderManagerMock;
+    protected readonly Mock<IOrderDataExtractor> _orderDataExtractorMock;
     protected readonly Mock<IOrderFilter> _orderFilterMock;
     protected readonly Mock<IBalancer> _balancerMock;
     protected readonly Mock<IPrintService> _printServiceMock;
@@ -30,7 +30,7 @@ public abstract class PipelineManagerTestBase
         _historyManagerMock = new();
         _externalDataAdapterMock = new();
         _orderFilterMock = new();
-        _orderManagerMock = new();
+        _orderDataExtractorMock = new();
         _balancerMock = new();
         _printServiceMock = new();
         _metricProviderMock = new();
@@ -38,7 +38,7 @@ public abstract class PipelineManagerTestBase
         _sut = new PipelineManager(_loggerMock.Object,
             _terminalRouterMock.Object, _historyManagerMock.Object,
             _externalDataAdapterMock.Object,
-            _orderManagerMock.Object,
+            _orderDataExtractorMock.Object,
             _orderFilterMock.Object,
             _metricProviderMock.Object,
             _balancerMock.Object,
@@ -65,7 +65,7 @@ public abstract class PipelineManagerTestBase
         _orderFilterMock.Setup(r => r.FilterOrder(It.IsAny<EventContext>(), It.IsAny<BumpContext>()))
             .Returns((eventContext, default(BumpContext)));
 
-        _orderManagerMock.Setup(r => r.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()))
+        _orderDataExtractorMock.Setup(r => r.ExtractOrderData(It.IsAny<EventContext>(), It.IsAny<BumpContext>()))
             .Returns((eventContext, default(BumpContext), default(OrderContext)))
             .Callback((EventContext e, BumpContext b) =>
             {

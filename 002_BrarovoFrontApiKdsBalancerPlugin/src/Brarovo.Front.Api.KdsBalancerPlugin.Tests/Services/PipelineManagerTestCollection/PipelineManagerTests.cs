@@ -3,9 +3,9 @@ using Brarovo.Front.Api.Data.Common;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
 
-namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.OrderQueueManagerTestCollection;
+namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services.PipelineManagerTestCollection;
 
-public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
+public sealed class PipelineManagerTests : PipelineManagerTestBase
 {
     [Fact]
     public async Task EnqueueSeveralEvents_ProcessEvents_EnsureQueuesAreEmpty()
@@ -96,7 +96,7 @@ public sealed class PipelineManagerManagerTests : PipelineManagerTestBase
         }
 
         // Act
-        foreach ((var eventContext, var x) in events)
+        foreach ((var eventContext, var _) in events)
         {
             _sut.Enqueue((eventContext, null));
         }
