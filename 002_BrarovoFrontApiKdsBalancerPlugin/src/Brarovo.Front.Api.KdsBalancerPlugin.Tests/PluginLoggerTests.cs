@@ -124,12 +124,12 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests
                                                                            };
             const string specGrillTemplate = "SpecGrillTemplate.cshtml";
             const string pickListTemplate = "PickListTemplate.cshtml";
-            const int pendingOrderExpirationTime = 1800;
-            const bool sortByPickupMinute = false;
-            const bool showSpentTime = false;
-            const int timerPeriodSecond = 30;
-            const bool isAdditionalSilentModeEnabled = true;
-            const int sessionTime = 24;
+            const int clearTimeoutSec = 1800;
+            const bool useReceiptTemplate = false;
+            const bool compilePrintTemplates = false;
+            const int configurationUpdatePeriodSec = 30;
+            const bool isEnabled = true;
+            const int historyClearingDepth = 24;
             var cacheClearingSettings = TestHelper.Fixture.Create<CacheClearingSettings>();
             
             var settings = new PluginSettings(pluginName, 
@@ -137,13 +137,13 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests
                                               balancingParameters, 
                                               specGrillTemplate, 
                                               pickListTemplate, 
-                                              pendingOrderExpirationTime, 
-                                              sortByPickupMinute, 
-                                              showSpentTime, 
-                                              timerPeriodSecond,
-                                              isAdditionalSilentModeEnabled,
+                                              clearTimeoutSec, 
+                                              useReceiptTemplate, 
+                                              compilePrintTemplates, 
+                                              configurationUpdatePeriodSec,
+                                              isEnabled,
                                               logLevel,
-                                              sessionTime,
+                                              historyClearingDepth,
                                               cacheClearingSettings);
             return settings;
         }

@@ -259,34 +259,34 @@ VALUES
 
     private static PluginSettings CreateSettings()
     {
-        var kitchenIds = TestHelper.Fixture.Create<string>();
+        var pluginName = TestHelper.Fixture.Create<string>();
         var balancingMode = TestHelper.Fixture.Create<BalancingMode>();
         var balancingSettings = Enumerable
             .ToList(TestHelper.Fixture.CreateMany<BalancingParameters>());
-        var queueTopic = TestHelper.Fixture.Create<string>();
-        var sharedTopic = TestHelper.Fixture.Create<string>();
-        var numberOfPartitions = TestHelper.Fixture.Create<int>();
-        var replicationFactor = TestHelper.Fixture.Create<bool>();
-        var additionalFlag = TestHelper.Fixture.Create<bool>();
-        var additionalNumber = TestHelper.Fixture.Create<int>();
-        var attachContramarkToKitchenOrderManually2 = TestHelper.Fixture.Create<bool>();
+        var specialGrillTemplatePath = TestHelper.Fixture.Create<string>();
+        var pickListTemplatePath = TestHelper.Fixture.Create<string>();
+        var clearTimeoutSec = TestHelper.Fixture.Create<int>();
+        var useReceiptTemplate = TestHelper.Fixture.Create<bool>();
+        var compilePrintTemplates = TestHelper.Fixture.Create<bool>();
+        var configurationUpdatePeriodSec = TestHelper.Fixture.Create<int>();
+        var isEnabled = TestHelper.Fixture.Create<bool>();
         var logLevel = TestHelper.Fixture.Create<Microsoft.Extensions.Logging.LogLevel>();
-        var daysBeforeDataRemoval = 24;
+        var historyClearingDepth = 24;
         var cacheClearingSettings = new CacheClearingSettings(0, 0);
 
         return new PluginSettings(
-            kitchenIds,
+            pluginName,
             balancingMode,
             balancingSettings,
-            queueTopic,
-            sharedTopic,
-            numberOfPartitions,
-            replicationFactor,
-            additionalFlag,
-            additionalNumber,
-            attachContramarkToKitchenOrderManually2,
+            specialGrillTemplatePath,
+            pickListTemplatePath,
+            clearTimeoutSec,
+            useReceiptTemplate,
+            compilePrintTemplates,
+            configurationUpdatePeriodSec,
+            isEnabled,
             logLevel,
-            daysBeforeDataRemoval,
+            historyClearingDepth,
             cacheClearingSettings);
     }
 }
