@@ -47,7 +47,7 @@ public sealed partial class TerminalRouterBumpTests
     public void ProcessBumpRequest_OrderHasCachedRouting_DoNotRequestDataFromDatabase()
     {
         //arrange
-        var shift = 4;
+        var queueCode = 4;
         var orderStatus = KitchenOrderState.Queued;
         var source = TestHelper.Fixture.Create<string>();
         var orderType = TestHelper.Fixture.Create<Guid>();
@@ -56,7 +56,7 @@ public sealed partial class TerminalRouterBumpTests
         var terminalConfig = ModelsHelper.CreateEmptyTerminal();
         terminalConfig.OrdersPredicate = CreateOrderPredicate();
         terminalConfig.OrdersPredicate.ShowOrderTypes = new List<Guid> { orderType };
-        terminalConfig.OrdersPredicate.ShowQueueCodes = new List<int> { shift };
+        terminalConfig.OrdersPredicate.ShowQueueCodes = new List<int> { queueCode };
         terminalConfig.OrdersPredicate.ShowSourceCodes = new List<string> { source };
         terminalConfig.OrdersPredicate.ShowStatuses = new List<string>{ KitchenStatusHelper.GetOrderStatusName(orderStatus) };
         terminalConfig.MainItemsPredicates = new List<MainItemsPredicate>();
@@ -64,7 +64,7 @@ public sealed partial class TerminalRouterBumpTests
 
         config.Terminals.Add(terminalConfig);
 
-        var shiftContext = CreateQueueContext(2, shift);
+        var queueContext = CreateQueueContext(2, queueCode);
 
         var orderContext = new OrderContext(
             TestHelper.Fixture.Create<Guid>(), 
@@ -85,7 +85,7 @@ public sealed partial class TerminalRouterBumpTests
 
         SetupRoutingRepository();
         var terminalRouter = SetupTerminalRouter(config);
-        terminalRouter.Route(eventContext, null, orderContext, shiftContext);
+        terminalRouter.Route(eventContext, null, orderContext, queueContext);
 
         var bumpContext = CreateBumpContext(terminalCode: terminalConfig.Code);
 
