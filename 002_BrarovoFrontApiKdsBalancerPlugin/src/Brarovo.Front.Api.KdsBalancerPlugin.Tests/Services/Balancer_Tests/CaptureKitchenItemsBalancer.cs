@@ -25,7 +25,7 @@ internal class CaptureKitchenItemsBalancer(
 
     protected override IBalanceResult? BalanceItemsByCurrentQueueLoad(
         IEnumerable<KitchenOrderItemPreliminaryBalanceInfo> infos,
-        BalanceDataSnapshot s
+        BalanceDataSnapshot balanceDataSnapshot
     ) {
         CapturedItems.AddRange(infos);
         return new TestBalanceResult([]);
