@@ -30,7 +30,6 @@ public sealed class BumpServiceTests
     private readonly Mock<IEventQueueManager<(EventContext, BumpContext)>> _eventQueueManagerMock = new();
     private readonly Mock<ITerminalRouter> _terminalRouterMock = new();
     private readonly Mock<IConfigurationManager> _configurationManagerMock = new();
-    private readonly PluginConfiguration _settings;
     private readonly BumpService _sut;
 
     public BumpServiceTests()

@@ -25,8 +25,8 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             _fixture = new Fixture().Customize(new AutoMoqCustomization());
             _loggerMock = new Mock<IPluginLogger>();
 
-            var gauge = CreateGauge(_fixture.Create<double>()) as IMetric;
-            var counter = CreateCounter(_fixture.Create<long>()) as IMetric;
+            var gauge = CreateGauge(_fixture.Create<double>());
+            var counter = CreateCounter(_fixture.Create<long>());
             var metrics = new List<IMetric> { gauge, counter };
 
             _sut = new MetricPublisher(_loggerMock.Object, metrics);

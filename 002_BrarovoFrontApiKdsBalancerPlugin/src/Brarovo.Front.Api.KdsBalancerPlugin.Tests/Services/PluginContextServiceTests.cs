@@ -123,8 +123,8 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
             var id = Guid.NewGuid();
 
             _sut.ChangeKitchenOrderItemsProcessingStatus(id,
-                (IReadOnlyList<IKitchenOrderCookingItem>) cookingItems,
-                (IReadOnlyList<IKitchenOrderModifierItem>) modifiers,
+                cookingItems,
+                modifiers,
                 status);
 
             _operationServiceMock.Verify(o => o.ChangeKitchenOrderItemsProcessingStatus(id, cookingItems, modifiers, status), Times.Once);

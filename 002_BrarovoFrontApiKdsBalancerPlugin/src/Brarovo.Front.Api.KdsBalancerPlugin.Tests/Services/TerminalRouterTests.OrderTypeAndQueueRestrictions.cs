@@ -11,7 +11,6 @@ using Brarovo.Front.Api.KdsBalancerPlugin.Services;
 using Brarovo.Front.Api.KdsBalancerPlugin.Tests.Helpers;
 using System;
 using Xunit;
-using TestDoubleOf = Moq.Mock;
 using MainItemsPredicate = Brarovo.Front.Api.KdsBalancerPlugin.Models.Dto.Config.MainItemsPredicate;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.Services
