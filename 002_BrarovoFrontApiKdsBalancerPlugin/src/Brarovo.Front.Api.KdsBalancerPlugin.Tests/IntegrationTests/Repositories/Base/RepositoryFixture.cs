@@ -14,11 +14,6 @@ using Xunit;
 
 namespace Brarovo.Front.Api.KdsBalancerPlugin.Tests.IntegrationTests.Repositories.Base
 {
-    [CollectionDefinition("Repository collection")]
-    public class RepositoryCollection : ICollectionFixture<RepositoryFixture>
-    {
-    }
-
     public sealed class RepositoryFixture : IAsyncLifetime
     {
         public IDbContext DbContext { get; }
