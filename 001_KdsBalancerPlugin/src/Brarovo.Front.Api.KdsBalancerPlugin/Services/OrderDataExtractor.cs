@@ -78,7 +78,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
             IOrder order = eventContext.Order;
             string logPrefix = GetLogPrefix(eventContext);
             _logger.Information($"{logPrefix} Extract order's info.");
-            Guid[] paidPaymentIds = order.Payments.Select(payment => payment.Id).ToArray();
+            Guid[] paymentTypeIds = order.Payments.Select(payment => payment.Type.Id).ToArray();
             bool isPaymentProcessed = order.ProcessedPaymentsSum == order.ResultSum;
             List<KitchenOrderItem> kitchenOrderItems = GetKitchenOrderItems(eventContext.KitchenOrder);
             Order orderData = GetOrderData(kitchenOrder);
@@ -113,7 +113,7 @@ namespace Brarovo.Front.Api.KdsBalancerPlugin.Services
                 kitchenOrder.OriginName,
                 isPaymentProcessed,
                 orderData.SkipCar,
-                paidPaymentIds,
+                paymentTypeIds,
                 orderTypeId,
                 kitchenOrder.ProcessingStatus,
                 kitchenOrderItems,

@@ -195,6 +195,25 @@ public sealed partial class OrderDataExtractorTests
         orderData.OrderItems.Any(i=>i.Id == orderItem.Id).Should().BeTrue();
     }
         
+    [Fact]
+    public void ExtractOrderData_OrderHasPayments_ReturnsPaymentTypeIds()
+    {
+        // Arrange
+        SetupOrderRepository(CreateOrderData());
+        SetupExternalDataManager(false);
+
+        var order = CreateOrderMock();
+        EventContext eventContext = CreateEventContext();
+        eventContext.SetOrder(order);
+
+        // Act
+        (EventContext _, BumpContext _, OrderContext orderContext) = 
+            _sut.ExtractOrderData(eventContext, null);
+
+        // Assert
+        orderContext.PaymentTypeIds.Should().Equal(order.Payments.Single().Type.Id);
+    }
+
     // Helpers
     private void SetupExternalDataManager(bool skipCar)
     {
