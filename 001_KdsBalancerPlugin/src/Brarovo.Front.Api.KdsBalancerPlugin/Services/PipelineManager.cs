@@ -1,7 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
-using System.Threading.Channels;
 using System.Threading.Tasks;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.KdsBalancerPlugin.Models.Context;
@@ -28,7 +28,7 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
     private readonly IBalancer _balancer;
     private readonly IPrintService _printService;
 
-    private readonly Channel<(EventContext, BumpContext)> _events;
+    private readonly BlockingCollection<(EventContext, BumpContext)> _events = new();
 
     /// <summary>
     /// Число необработанных событий по кухонному заказу; заказ без событий удаляется.
@@ -72,9 +72,7 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
         _balancer = balancer;
         _printService = printService;
 
-        _events = Channel.CreateUnbounded<(EventContext, BumpContext)>(
-            new UnboundedChannelOptions { SingleReader = true });
-        Task.Run(ProcessEventsAsync);
+        Task.Factory.StartNew(ProcessEvents, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
     }
 
     public void Enqueue((EventContext, BumpContext) item)
@@ -87,7 +85,7 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
         }
 
         _metricProvider.GetManagedCounter(BusinessMetricName.PipelineEventsInQueue)?.Increment();
-        _events.Writer.TryWrite(item);
+        _events.Add(item);
     }
 
     public bool IsQueueEmpty(Guid kitchenOrderId)
@@ -106,11 +104,11 @@ internal sealed class PipelineManager : IEventQueueManager<(EventContext, BumpCo
         }
     }
 
-    public void Dispose() => _events.Writer.TryComplete();
+    public void Dispose() => _events.CompleteAdding();
 
-    private async Task ProcessEventsAsync()
+    private void ProcessEvents()
     {
-        await foreach (var (eventContext, bumpContext) in _events.Reader.ReadAllAsync())
+        foreach (var (eventContext, bumpContext) in _events.GetConsumingEnumerable())
         {
             var kitchenOrderId = eventContext.KitchenOrder.Id;
             lock (_queueLengthByKitchenOrderId)
